@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of ad placements: instant, on restart, boost and revive.
+/// </summary>
+public enum AdType {
+	Instant,
+	GameRestart,
+	Boost,
+	Revive
+}

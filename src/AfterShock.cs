@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AfterShock : MonoBehaviour
+{
+	private List<Vector2> shockPoints;
+
+	private int raycount = 10;
+
+	private Vector2 collisionBoxSize = new Vector2(3f, 3f);
+
+	private float delay = 0.05f;
+
+	private void Awake()
+	{
+		shockPoints = new List<Vector2>();
+		Vector3 vector = new Vector3(3f, 10f);
+		if (PlayerData.powerUpsData[PowerUpData.PowerUpType.SMASH].UnlockedLevel < 1)
+		{
+			raycount /= 2;
+		}
+		if (PersistentSingleton<GameManager>.Instance.Player.MushroomScale > 1f)
+		{
+			raycount = (int)((float)raycount * 1.5f);
+		}
+		for (int i = 0; i < raycount; i++)
+		{
+			RaycastHit2D raycastHit2D = Physics2D.Raycast(PersistentSingleton<GameManager>.Instance.Player.transform.position + vector, Vector2.down, 50f, 1 << LayerMask.NameToLayer("GROUND"));
+			shockPoints.Add(raycastHit2D.point);
+			vector.x += 2f;
+		}
+		StartCoroutine(ApplyShock());
+		Object.Destroy(base.gameObject, 5f);
+	}
+
+	private IEnumerator ApplyShock()
+	{
+		for (int i = 0; i < raycount; i++)
+		{
+			Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.SmashRocks, shockPoints[i], Quaternion.identity).transform.localScale = base.transform.localScale;
+			Collider2D[] array = Physics2D.OverlapBoxAll(shockPoints[i], collisionBoxSize, 0f, (1 << LayerMask.NameToLayer("ENEMY")) | (1 << LayerMask.NameToLayer("ENEMY_BULLET")));
+			for (int j = 0; j < array.Length; j++)
+			{
+				DestroyableObject componentInParent = array[j].GetComponentInParent<DestroyableObject>();
+				if (componentInParent != null)
+				{
+					componentInParent.Die();
+				}
+			}
+			yield return new WaitForSeconds(delay);
+		}
+	}
+
+	private void Update()
+	{
+	}
+}

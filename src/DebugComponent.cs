@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DebugComponent : MonoBehaviour
+{
+    public void ShowAd()
+    {
+        Debug.Log("!$! DebugComponent ShowAd ====================================================");
+    }
+}

@@ -1,0 +1,6 @@
+/*
+ * Invoked with a turn-based match and whether to launch it automatically.
+ */
+namespace GooglePlayGames.BasicApi.Multiplayer {
+    public delegate void MatchDelegate(TurnBasedMatch match, bool shouldAutoLaunch);
+}

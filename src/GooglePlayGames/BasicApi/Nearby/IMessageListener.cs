@@ -1,0 +1,9 @@
+/*
+ * Callbacks for incoming bytes from an endpoint, flagged reliable or not, and for disconnects.
+ */
+namespace GooglePlayGames.BasicApi.Nearby {
+    public interface IMessageListener {
+        void OnMessageReceived(string remoteEndpointId, byte[] data, bool isReliableMessage);
+        void OnRemoteEndpointDisconnected(string remoteEndpointId);
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class GroundDecorationPool : ObjectPool
+{
+	public float NextSpawnPositionX;
+
+	public float LastSpawnPositionX;
+
+	private GroundDecorationElement backgroundElement;
+
+	public GroundDecorationPool(ObjectPoolData poolData, Transform parent)
+		: base(poolData, parent)
+	{
+	}
+
+	public GroundDecorationPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic)
+		: base(originalObject, parent, maxObjects, dynamic)
+	{
+		backgroundElement = originalObject.GetComponent<GroundDecorationElement>();
+	}
+
+	public GameObject SpawnDecoration(Vector2 position, float angle)
+	{
+		position.y += backgroundElement.YPosition.Random;
+		NextSpawnPositionX += backgroundElement.DistanceBetween.Random + 0.1f;
+		LastSpawnPositionX = position.x;
+		return Spawn(position, Quaternion.Euler(0f, 0f, angle));
+	}
+
+	public new void Destroy()
+	{
+		base.Destroy();
+		backgroundElement = null;
+	}
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class ObjectPoolData
+{
+	public string Name;
+
+	public GameObject OriginalObject;
+
+	public int MaxObjects = 5;
+
+	public bool Dynamic = true;
+}
+public class ObjectPool
+{
+	private List<GameObject> pool;
+
+	public GameObject OriginalObject { get; private set; }
+
+	public int CurrentIndex { get; private set; }
+
+	public int Max { get; private set; }
+
+	public bool Dynamic { get; private set; }
+
+	public Transform Parent { get; private set; }
+
+	public ObjectPool(ObjectPoolData poolData, Transform parent)
+	{
+		OriginalObject = poolData.OriginalObject;
+		Max = poolData.MaxObjects;
+		Dynamic = poolData.Dynamic;
+		Parent = parent;
+		Initialize();
+	}
+
+	public ObjectPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic)
+	{
+		OriginalObject = originalObject;
+		Max = maxObjects;
+		Dynamic = dynamic;
+		Parent = parent;
+		Initialize();
+	}
+
+	private void Initialize()
+	{
+		pool = new List<GameObject>();
+		for (int i = 0; i < Max; i++)
+		{
+			GameObject gameObject = UnityEngine.Object.Instantiate(OriginalObject, Parent);
+			gameObject.SetActive(value: false);
+			pool.Add(gameObject);
+		}
+	}
+
+	public GameObject Spawn()
+	{
+		return Spawn(OriginalObject.transform.position, OriginalObject.transform.rotation, Parent);
+	}
+
+	public GameObject Spawn(Vector3 position)
+	{
+		return Spawn(position, OriginalObject.transform.rotation, Parent);
+	}
+
+	public GameObject Spawn(Vector3 position, Quaternion rotation, bool prepareEnemy = false)
+	{
+		return Spawn(position, rotation, Parent, prepareEnemy);
+	}
+
+	public GameObject Spawn(Vector3 position, Quaternion rotation, Transform parent, bool prepareEnemy = false)
+	{
+		int num = 0;
+		for (int i = 0; i < pool.Count; i++)
+		{
+			num = (i + CurrentIndex) % pool.Count;
+			if (!pool[num].activeInHierarchy)
+			{
+				GameObject gameObject = pool[num];
+				CurrentIndex = num;
+				gameObject.transform.position = position;
+				gameObject.transform.rotation = rotation;
+				gameObject.transform.parent = parent;
+				gameObject.SetActive(value: true);
+				return pool[num];
+			}
+		}
+		if (Dynamic)
+		{
+			GameObject gameObject2 = UnityEngine.Object.Instantiate(OriginalObject, position, rotation, parent);
+			pool.Add(gameObject2);
+			return gameObject2;
+		}
+		return null;
+	}
+
+	public void Destroy()
+	{
+		foreach (GameObject item in pool)
+		{
+			UnityEngine.Object.Destroy(item);
+		}
+	}
+}

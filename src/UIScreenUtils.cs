@@ -1,0 +1,6 @@
+/*
+ * Parameterless handler type for UI screen events.
+ */
+using UnityEngine;
+
+public delegate void UIScreenEventHandler();
