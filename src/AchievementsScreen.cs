@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Tank;
 using System.Collections.Generic;
 
 public class AchievementsScreen : UIScreen

@@ -68,7 +68,7 @@ public class AnalyticsManager
         GameAnalytics.Initialize();
     }
 
-    public static void SendEvent( AnalyticsEventType eventType, float survivedTime )
+    public static void SendEvent( AnalyticsEventType eventType, float survivedTime = 0 )
     {
 
         //do not send event in debug build
@@ -179,7 +179,7 @@ public class AnalyticsManager
     {
         Debug.Log( "GA: Trying to send Progression Event" );
 
-        if( eventData.GameMode != GameManager.GameMode.Story )
+        if( eventData.GameMode != GameManager.GameMode.STORY )
         {
             Debug.Log( "GA: GameMode is not story. Aborting progression event.");
             return;

@@ -241,7 +241,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
     {
         switch (musicMode)
         {
-            case MusicMode.MainTheme:
+            case MusicMode.Menu:
                 break;
 
             case MusicMode.Game:

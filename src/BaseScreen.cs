@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Tank;
 
 public class BaseScreen : UIScreen
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CommonTypes;
+using static CommonTypes;
 using UnityEngine;
 using System.Collections;
 

@@ -65,7 +65,7 @@ public class EnemyHeli : Enemy
                 BombJoint.transform.SetParent (null);
                 bombSpawned = true;
 
-                AudioManager.PlaySound (transform.position, "enemy_helicopter_bomb", with_random_pitch: false);
+                AudioManager.PlaySound (transform.position, "enemy_helicopter_bomb", looping: false);
             }
         }
     }

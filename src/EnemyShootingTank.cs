@@ -40,14 +40,14 @@ public class EnemyShootingTank : EnemyTank
 
         if (enemyType.Equals(EnemyManager.EnemyType.MISSILE_TANK))
         {
-            bullet = ProjectileManager.Spawn<GameObject> (BulletType.EnemyMissile, bulletSpawners [index].position, bulletSpawners [index].rotation);
+            bullet = ProjectileManager.Spawn (BulletType.EnemyMissile, bulletSpawners [index].position, bulletSpawners [index].rotation).gameObject;
             bulletSpawners [index].parent.GetComponent<Rigidbody2D> ().AddForce (Vector2.right * 10f, ForceMode2D.Impulse);
 
             AudioManager.PlaySound (TankRigidbody.position, "enemy_missile_launch");
         } 
         else
         {
-            bullet = ProjectileManager.Spawn<GameObject> (BulletType.EnemyDefault, bulletSpawners [index].position, bulletSpawners [index].rotation);
+            bullet = ProjectileManager.Spawn (BulletType.EnemyDefault, bulletSpawners [index].position, bulletSpawners [index].rotation).gameObject;
 
             if (enemyType.Equals (EnemyManager.EnemyType.MINI_SHOOTING_TANK))
             {

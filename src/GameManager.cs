@@ -326,7 +326,7 @@ public class GameManager : PersistentSingleton<GameManager>
 	{
 		Level currentLevel = LevelManager.CurrentLevel;
 
-		if (currentLevel == Level.Tundra || currentLevel == Level.Desert)
+		if (currentLevel == Level.Tundra || currentLevel == Level.Industrial)
 		{
 			PersistentSingleton<PlayerData>.Instance.LevelUnlockStates[Level.Swamp] = UnlockState.RecentlyUnlocked;
 			SaveAll();

@@ -27,7 +27,7 @@ public class InteractablesManager : Singleton<InteractablesManager>
 
 	private void Update()
 	{
-		if (PersistentSingleton<GameManager>.Instance.Mode != GameManager.GameMode.RUN ||
+		if (PersistentSingleton<GameManager>.Instance.Mode != GameManager.GameMode.STORY ||
 			PersistentSingleton<GameManager>.Instance.state != GameManager.GameState.GAME)
 		{
 			return;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Gamelogic.Extensions;
-using Gamelogic.Extensions.Internal;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -36,10 +36,10 @@ public class ObjectPool
 		Initialize();
 	}
 
-	public ObjectPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic)
+	public ObjectPool(GameObject originalObject, Transform parent, int poolCount = 5, bool dynamic = true)
 	{
 		OriginalObject = originalObject;
-		Max = maxObjects;
+		Max = poolCount;
 		Dynamic = dynamic;
 		Parent = parent;
 		Initialize();

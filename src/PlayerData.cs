@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
-using CommonTypes;
+using static CommonTypes;
 using UnityEngine;
 
 

@@ -2069,7 +2069,7 @@ public class PlayerTank : DestroyableObject
     {
         if (other.collider.gameObject.layer == LayerMask.NameToLayer("GROUND") && isInTheAir && (Time.time - lastJumpTime) >= 0.1f)
         {
-            if (!PersistentSingleton<GameManager>.Instance.state.Equals(GameManager.GameState.TITLE))
+            if (!PersistentSingleton<GameManager>.Instance.state.Equals(GameManager.GameState.INTRO))
             {
                 if (MushroomScale > 1)
                 {
@@ -2100,7 +2100,7 @@ public class PlayerTank : DestroyableObject
                             break;
                     }
 
-                    if (!PersistentSingleton<GameManager>.Instance.state.Equals(GameManager.GameState.TITLE))
+                    if (!PersistentSingleton<GameManager>.Instance.state.Equals(GameManager.GameState.INTRO))
                     {
                         smashFx = Instantiate(PersistentSingleton<ResourcesManager>.Instance.SmashAfterShock).gameObject;
                         CameraScript.Shake(0.00125f, 0.1f);

@@ -42,5 +42,4 @@ public struct TankRiderData
 	public bool Disabled;
 }
 
-public delegate void SocialManagerEventHandler();
 public delegate void UnityAdsEventHandler(ShowResult result, AdType adType, PlacementState state);

@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using CommonTypes;
+using static CommonTypes;
 using UnityEngine;
 
 /// <summary>
