@@ -87,6 +87,7 @@ namespace UnityEngine
             Routines.Resume(Pass.EndOfFrame);
             DestroyDue();
             SceneManager.LoadPending();
+            DestroyDue();   // what the new scene destroyed while waking (duplicate singletons) goes before its first Start/Update
             if (quitPending) Shutdown();
             objects.RemoveAll(g => g.destroyed);
             inFrame = false;

@@ -1,0 +1,155 @@
+// Prefabs and assets: Resources paths and the prefab fields of the managers, each with the components its callers use.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Example
+{
+    public static class Prefabs
+    {
+        public static readonly string[] Layers = { "GROUND", "PLAYER", "ENEMY", "PLAYER_BULLET", "ENEMY_BULLET", "CHECKPOINT", "CEILING", "CEILING_COLLIDER",
+            "ARMOR_FRONT", "ARMOR_TOP", "DESTROYED_OBJECT", "FORCE_FIELD", "GUN_BLADE", "MAGNETIC" };
+
+        // A game object (a prefab when made inside Engine.Asset) with components; setup wires fields before the blanks fill the rest.
+        public static GameObject Obj(string name, Transform parent, Action<GameObject> setup, params Type[] types)
+        {
+            var go = new GameObject(name, types);
+            if (parent != null) go.transform.SetParent(parent, false);
+            setup?.Invoke(go);
+            foreach (var t in types) if (t.Namespace == null) Fill.Blanks(go.GetComponent(t));
+            return go;
+        }
+        public static GameObject Asset(string name, Action<GameObject> setup, params Type[] types) => Engine.Asset(() => Obj(name, null, setup, types));
+        public static T Asset<T>(string name, Action<GameObject> setup = null, params Type[] more) where T : Component =>
+            Asset(name, setup, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
+        public static void Layer(GameObject go, string layer) => go.layer = LayerMask.NameToLayer(layer);
+        static Action<GameObject> OnLayer(string layer, Action<GameObject> then = null) => go => { Layer(go, layer); then?.Invoke(go); };
+
+        public static T Blank<T>(string name) where T : UnityEngine.Object { var o = (T)Activator.CreateInstance(typeof(T), true); o.name = name; return o; }
+        public static GameObject Fx(string name) => Asset(name, null, typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+
+        // Every GameObject field of a holder that is still empty becomes a prefab from make(fieldName).
+        public static void Each(Component holder, Func<string, GameObject> make)
+        {
+            foreach (var f in holder.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (f.FieldType == typeof(GameObject) && f.GetValue(holder) as GameObject == null) f.SetValue(holder, make(f.Name));
+        }
+
+        // A ground tile: flat 20-unit top at the tile's height, collider on a GROUND child; points[0] and points[^3] are the top edge ends.
+        public static GroundTile Tile(string name, Transform parent) => Obj(name, parent, go =>
+        {
+            var col = Obj("collider", go.transform, c => Layer(c, "GROUND"), typeof(PolygonCollider2D)).GetComponent<PolygonCollider2D>();
+            col.points = new[] { new Vector2(-10f, 0f), new Vector2(10f, 0f), new Vector2(10f, -20f), new Vector2(-10f, -20f) };
+        }, typeof(GroundTile)).GetComponent<GroundTile>();
+
+        static GameObject Bullet(string name, Type type, string layer) => Asset(name, OnLayer(layer, go =>
+        {
+            go.GetComponent<CircleCollider2D>().radius = 0.25f;
+            go.GetComponent<CircleCollider2D>().isTrigger = true;
+            Obj("trail", go.transform, null, typeof(TrailRenderer));
+        }), typeof(Rigidbody2D), typeof(CircleCollider2D), type);
+
+        static GameObject Pickup<T>(string name, string layer) => Asset(name, OnLayer(layer, go => go.GetComponent<Collider2D>().isTrigger = true), typeof(BoxCollider2D), typeof(T));
+
+        public static void Effects(EffectsManager fx)
+        {
+            fx.LaserLineRenderer = Asset("LaserLineRenderer", null, typeof(LineRenderer), typeof(LaserPart));
+            Each(fx, Fx);
+        }
+
+        public static void Audio(AudioManager am)
+        {
+            am.audioSourceBaseObject = Asset<AudioSource>("AudioSource", go => go.GetComponent<AudioSource>().playOnAwake = false);
+            Func<string, AudioClip> clip = n => UnityEngine.Resources.Load<AudioClip>("Sounds/" + n);
+            am.mainThemeClip = clip("music_main_theme");
+            am.AmbientClips = new List<AudioClip> { clip("ambient_wind_01") };
+            am.EnemyExplosionClips = new List<AudioClip> { clip("enemy_explosion_01"), clip("enemy_explosion_02") };
+            am.GunbladeHitClips = new List<AudioClip> { clip("gunblade_hit_01") };
+        }
+
+        public static void Resource(ResourcesManager rm)
+        {
+            rm.TrajectoryLine = Asset<LineRenderer>("TrajectoryLine");
+            rm.WorldSpacePopupPrefab = Asset<WorldSpacePopup>("WorldSpacePopup");
+            rm.LevelTiles = Enumerable.Range(0, 3).Select(i => Engine.Asset(() => Tile("LevelTile" + i, null).gameObject)).ToList();
+            rm.tankRiders = new List<TankRider>();
+            foreach (TankRider.Type type in new[] { TankRider.Type.DEFAULT, TankRider.Type.PANDA })
+                rm.tankRiders.Add(Asset<TankRider>("Rider_" + type, go =>
+                {
+                    var r = go.GetComponent<TankRider>();
+                    r.riderType = type;
+                    r.mainRigidbody = Obj("body", go.transform, null, typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<Rigidbody2D>();
+                }));
+            rm.PowerupPickup = Pickup<PowerUp>("PowerupPickup", "CHECKPOINT");
+            rm.Checkpoint = Pickup<Checkpoint>("Checkpoint", "CHECKPOINT").GetComponent<Checkpoint>();
+            rm.FinishLine = Pickup<Checkpoint>("FinishLine", "CHECKPOINT").GetComponent<Checkpoint>();
+            rm.IntelParticle = Pickup<IntelParticle>("IntelParticle", "CHECKPOINT").GetComponent<IntelParticle>();
+            rm.SmashAfterShock = Asset<AfterShock>("SmashAfterShock");
+            rm.PowerupEndAnimation = Asset<PowerUpEndAnimation>("PowerupEndAnimation");
+            rm.playerBullet = Bullet("playerBullet", typeof(PlayerTankBullet), "PLAYER_BULLET");
+            rm.rapidFireBullet = Bullet("rapidFireBullet", typeof(PlayerTankBullet), "PLAYER_BULLET");
+            rm.bigRapidFireBullet = Bullet("bigRapidFireBullet", typeof(PlayerTankBullet), "PLAYER_BULLET");
+            rm.bigBullet1 = Bullet("bigBullet1", typeof(PlayerTankBullet), "PLAYER_BULLET");
+            rm.bigBullet2 = Bullet("bigBullet2", typeof(PlayerTankBullet), "PLAYER_BULLET");
+            rm.massEffectProjectile = Bullet("massEffectProjectile", typeof(MELaser), "PLAYER_BULLET");
+            rm.playerBomb = Bullet("playerBomb", typeof(DropBomb), "PLAYER_BULLET");
+            rm.enemyBullet = Bullet("enemyBullet", typeof(EnemyTankBullet), "ENEMY_BULLET");
+            rm.enemyMissile = Bullet("enemyMissile", typeof(EnemyMissile), "ENEMY_BULLET");
+            rm.mine = Asset("mine", OnLayer("ENEMY_BULLET"), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Mine));
+            Fill.Blanks(rm, asPrefabs: true);
+        }
+
+        // Enemy prefabs by Resources name (Enemy/<name>Obj) and the Enemy class each one carries.
+        static readonly Dictionary<string, Type> enemies = new Dictionary<string, Type>
+        {
+            ["Tank"] = typeof(EnemyTank), ["LongnoseTank"] = typeof(EnemyTank), ["MiniTank"] = typeof(EnemyTank), ["BigTank"] = typeof(EnemyTank),
+            ["Spikes"] = typeof(EnemyTank), ["Megahog"] = typeof(EnemyTank), ["JumpingTruck"] = typeof(EnemyJumpingTruck), ["MiniJumpingTruck"] = typeof(EnemyJumpingTruck),
+            ["Buldoger"] = typeof(EnemyBuldozer), ["ShootingTank"] = typeof(EnemyShootingTank), ["MiniShootingTank"] = typeof(EnemyShootingTank),
+            ["MissileTank"] = typeof(EnemyMissileTank), ["TeleportTank"] = typeof(EnemyTeleportTank), ["ADHDTank"] = typeof(EnemyADHDTank),
+            ["MoleTank"] = typeof(EnemyMoleTank), ["PoisonTank"] = typeof(EnemyPoisonTank), ["Heli"] = typeof(EnemyHeli), ["HeliBuldoger"] = typeof(EnemyHeli),
+            ["MovingHeli"] = typeof(EnemyMovingHeli), ["MinerHeli"] = typeof(EnemyMinerHeli),
+        };
+
+        static GameObject Enemy(string name, Type cls) => Asset("Enemy" + name + "Obj", OnLayer("ENEMY", go =>
+        {
+            var e = (Enemy)go.GetComponent(cls);
+            e._tankRigidbody = go.GetComponent<Rigidbody2D>();
+            go.GetComponent<BoxCollider2D>().size = new Vector2(3f, 2f);
+            if (name == "Megahog" || name == "Spikes") go.tag = name;
+            if (e is EnemyHeli heli) heli.BombJoint = Obj("bomb", go.transform, null, typeof(Rigidbody2D), typeof(HingeJoint2D)).GetComponent<HingeJoint2D>();
+        }), typeof(Rigidbody2D), typeof(BoxCollider2D), cls);
+
+        static LevelResources Level(Level level)
+        {
+            var r = ScriptableObject.CreateInstance<LevelResources>();
+            r.name = level.ToString();
+            r.Level = level;
+            r.GroundTopMaterial = Blank<Material>(level + "_top");
+            r.GroundTileMaterial = Blank<Material>(level + "_tile");
+            r.Layer0Material = Blank<Material>(level + "_layer0");
+            r.LQLayer0Material = Blank<Material>(level + "_layer0_lq");
+            r.Layer1Sprite = Blank<Sprite>(level + "_layer1");
+            r.BackgroundColor = new Color(0.5f, 0.7f, 0.9f);
+            r.TileIndexes = new List<int> { 1, 2 };
+            r.BackgroundElements = new List<BackgroundElement> { Asset<BackgroundElement>(level + "_cloud", go =>
+                go.GetComponent<BackgroundElement>().DistanceBetween = new MinMax { Min = 8f, Max = 16f }, typeof(SpriteRenderer)) };
+            r.ForegroundElements = new List<GroundDecorationElement> { Asset<GroundDecorationElement>(level + "_bush", go =>
+                go.GetComponent<GroundDecorationElement>().DistanceBetween = new MinMax { Min = 4f, Max = 10f }, typeof(SpriteRenderer)) };
+            r.StaticBackgroundObjects = new List<GameObject> { Asset(level + "_hills", null, typeof(SpriteRenderer)) };
+            r.LQStaticBackgroundObjects = new List<GameObject> { Asset(level + "_hills_lq", null, typeof(SpriteRenderer)) };
+            return r;
+        }
+
+        public static void Register()
+        {
+            for (var l = global::Level.Industrial; l < global::Level.COUNT; l++) { var level = l; UnityEngine.Resources.Register("LevelData/" + level, () => Level(level)); }
+            UnityEngine.Resources.Register("Explosion", () => Fx("Explosion"));
+            UnityEngine.Resources.Register("BackGround/chests", () => Asset("chests", null, typeof(SpriteRenderer)));
+            UnityEngine.Resources.Register("BackGround/player_foto_frame", () => Asset("player_foto_frame", go => Obj("pole", go.transform, null, typeof(BoxCollider2D), typeof(ScorePole))));
+            foreach (var e in enemies) { var (n, cls) = (e.Key, e.Value); UnityEngine.Resources.Register("Enemy/Enemy" + n + "Obj", () => Enemy(n, cls)); }
+            UnityEngine.Resources.Register("Enemy/Rubble", () => Fx("Rubble"));
+        }
+    }
+}

@@ -1,0 +1,120 @@
+// The host: registers layers, scene and prefabs, boots the game, then runs commands from standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "tank-game-savedata");
+            Start();
+            string line;
+            while (!Engine.Quitting && (line = System.Console.ReadLine()) != null) Run(line);
+            if (!Engine.Quitting) Application.Quit();
+        }
+
+        // Unity's part before the first frame: layers, animator states, scene and prefab builders, boot.
+        public static void Start()
+        {
+            for (int i = 0; i < Prefabs.Layers.Length; i++) LayerMask.Register(Prefabs.Layers[i], 8 + i);
+            Animator.DefineState("open", 0.25f, false);
+            Animator.DefineState("opened", 1f, true);
+            Animator.DefineState("closing", 0.25f, false);
+            Animator.DefineState("closed", 1f, true);
+            Animator.DefineTransition("open", null, "opened");
+            Animator.DefineTransition(null, "close", "closing");
+            Animator.DefineTransition("closing", null, "closed");
+            Animator.DefineState("intro", 4.2f, false, (3.2f, "uiIntroRunCrossFade"), (3.8f, "uiIntroEnd"));
+            Animator.DefineState("intro_skip", 1f, false, (0.2f, "uiIntroRunCrossFade"), (0.8f, "uiIntroEnd"));
+            Animator.DefineState("intro_idle", 1f, true);
+            Animator.DefineTransition("intro", null, "intro_idle");
+            Animator.DefineTransition("intro", "skip", "intro_skip");
+            Animator.DefineState("PowerUpFade", 1f, false);
+            Animator.DefineTransition(null, "PowerUpFade", "PowerUpFade");
+            Prefabs.Register();
+            UnityEngine.SceneManagement.SceneManager.RegisterBuilder(Scene.Name, Scene.Build);
+            Engine.Boot(Scene.Name);
+        }
+
+        // One command line; results and errors go to standard output.
+        public static void Run(string line)
+        {
+            var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#")) return;
+            try
+            {
+                switch (a[0])
+                {
+                    case "frames": Engine.Frames(int.Parse(a[1])); break;
+                    case "wait": Engine.Seconds(Num(a[1])); break;
+                    case "press": Press(a[1], a.Length > 2 ? a[2] : null); break;
+                    case "touch": Input.AddTouch(Num(a[1]), Num(a[2]), Enum.Parse<TouchPhase>(a[3], true)); break;
+                    case "key": Input.PressKey(Enum.Parse<KeyCode>(a[1], true)); break;
+                    case "screen": Show(); break;
+                    case "quit": Application.Quit(); break;
+                    default: System.Console.WriteLine("error: unknown command '" + a[0] + "'"); break;
+                }
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+            {
+                System.Console.WriteLine("error: bad command '" + line.Trim() + "': " + e.Message);
+            }
+        }
+
+        static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        // What a UI button does: the public method on a component of that type, an active one first.
+        static void Press(string target, string arg)
+        {
+            int dot = target.LastIndexOf('.');
+            var type = dot < 0 ? null : typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == target.Substring(0, dot) && typeof(Component).IsAssignableFrom(t));
+            if (type == null) { System.Console.WriteLine("error: no component type '" + target + "'"); return; }
+            string name = target.Substring(dot + 1);
+            MethodInfo method = null;
+            object[] args = null;
+            foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == name && m.GetParameters().Length == (arg == null ? 0 : 1)))
+                try { args = arg == null ? new object[0] : new[] { Arg(m.GetParameters()[0].ParameterType, arg) }; method = m; break; }
+                catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException) { }
+            if (method == null) { System.Console.WriteLine("error: no method " + target + (arg == null ? "()" : "(" + arg + ")")); return; }
+            var inChildren = typeof(GameObject).GetMethod("GetComponentInChildren", new[] { typeof(bool) }).MakeGenericMethod(type);
+            var target0 = method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type)
+                ?? Scene.Roots.Where(r => r != null).Select(r => inChildren.Invoke(r, new object[] { true }) as Component).FirstOrDefault(c => c != null);
+            if (!method.IsStatic && target0 == null) { System.Console.WriteLine("error: no " + type.Name + " in the scene"); return; }
+            try { method.Invoke(target0, args); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        static object Arg(Type t, string s)
+        {
+            if (t == typeof(Slider))
+            {
+                var slider = Engine.Asset(() => new GameObject("Slider").AddComponent<Slider>());
+                slider.minValue = float.MinValue; slider.maxValue = float.MaxValue; slider.value = Num(s);
+                return slider;
+            }
+            if (t.IsEnum) return Enum.Parse(t, s, true);
+            return t == typeof(string) ? s : Convert.ChangeType(Num(s), t, CultureInfo.InvariantCulture);
+        }
+
+        // The open screens and the texts showing on them.
+        static void Show()
+        {
+            foreach (var s in UnityEngine.Object.FindObjectsOfType<UIScreen>().Where(s => s.IsVisible))
+            {
+                System.Console.WriteLine("[" + s.name + "]");
+                foreach (var g in s.GetComponentsInChildren<Graphic>())
+                {
+                    string text = g is Text t ? t.text : g is TMPro.TMP_Text tmp ? tmp.text : null;
+                    if (!string.IsNullOrEmpty(text) && g.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + g.name + ": " + text.Replace("\n", "\\n"));
+                }
+            }
+        }
+    }
+}
