@@ -105,15 +105,6 @@ public class AnalyticsManager
 
         };
 
-        if ( PlayerData.TotalStatistics.gamesPlayed <= 1 )
-        {
-            eventData.EventType = AnalyticsEventType.FirstGameEnd;
-        }
-        else
-        {
-            eventData.EventType = AnalyticsEventType.GameEnd;
-        }
-
         return eventData;
     }
 

@@ -99,10 +99,10 @@ public class SocialManager : PersistentSingleton<SocialManager> {
 		Debug.Log("Trying to log in.");
 		if (Social.localUser.authenticated) {
 			OnInitialized (true);
+			return;
 		}
 		Initialize();
-		PersistentSingleton<PlayerData>.Instance.SocialStatus = SocialStatus.LoggedOut;
-		OnInitialized(false);
+		Social.localUser.Authenticate(HandleAuthenticate);
 	}
 
 	public void LogOut()
