@@ -147,7 +147,12 @@ namespace Example
             for (var l = global::Level.Industrial; l < global::Level.COUNT; l++) { var level = l; UnityEngine.Resources.Register("LevelData/" + level, () => Level(level)); }
             UnityEngine.Resources.Register("Explosion", () => Fx("Explosion"));
             UnityEngine.Resources.Register("BackGround/chests", () => Asset("chests", null, typeof(SpriteRenderer)));
-            UnityEngine.Resources.Register("BackGround/player_foto_frame", () => Asset("player_foto_frame", go => Obj("pole", go.transform, null, typeof(BoxCollider2D), typeof(ScorePole))));
+            UnityEngine.Resources.Register("BackGround/player_foto_frame", () => Asset("player_foto_frame", go => Obj("pole", go.transform, p =>
+            {
+                var box = p.GetComponent<BoxCollider2D>();
+                box.isTrigger = true; box.size = new Vector2(1f, 3f); box.offset = new Vector2(0f, 1.5f);
+                p.GetComponent<Rigidbody2D>().isKinematic = true;
+            }, typeof(BoxCollider2D), typeof(ScorePole))));
             foreach (var e in enemies) { var (n, cls) = (e.Key, e.Value); UnityEngine.Resources.Register("Enemy/Enemy" + n + "Obj", () => Enemy(n, cls)); }
             UnityEngine.Resources.Register("Enemy/Rubble", () => Fx("Rubble"));
         }

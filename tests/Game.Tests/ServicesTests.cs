@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// Jobs 23, 26 and the store side of 20, 21 through the program: sign-in, leaderboards, photo frames, the store, analytics.
+public class ServicesTests
+{
+	const string Boot = "frames 300;";
+	const string Story = Boot + "press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;";
+	const string Drive = "wait 3;press EnemyTutorialScreen.OnButton_Continue;wait 3;press EnemyTutorialScreen.OnButton_Continue;";
+	const string Die = "press PlayerTank.Kill;wait 3;";
+
+	[Fact]
+	public void LeaderboardsKeepTheBestDistanceAcrossStartsShowRowsPerLevelAndCollectionAndFramesOnTheGround()
+	{
+		string save = Game.NewSave(), board = Path.Combine(save, "leaderboards.txt");
+		File.WriteAllText(board, "lb_industrial\trival\tRival\t500\t2020-01-01T00:00:00Z\nlb_swamp\trival\tRival\t300\t2020-01-01T00:00:00Z\n");
+		string first = Game.Run(Story + Drive + Die, save);
+		Assert.Contains("Authentication success: True", first);
+		Assert.Matches("lb_industrial\tlocal\tPlayer\t([2-9][0-9]|[1-9][0-9]{2,})\t", File.ReadAllText(board));
+
+		string output = Game.Run(Boot + "press ScoresScreen.Show;wait 3;screen;press ScoresScreen.SetCollection 2;wait 3;screen;" +
+			"press ScoresScreen.SetCollection 1;press ScoresScreen.SetLevel 1;wait 3;screen;" +
+			"press OptionsScreen.OnButton_FacebookLogout;press ScoresScreen.Show;wait 3;screen;press ScoresScreen.OnButton_Facebook;wait 3;screen;" +
+			"press ScoresScreen.Hide;frames 30;press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;" + Drive, save);
+		string[] views = output.Split("[ScoresScreen]\n").Skip(1).Select(v => string.Join("\n", v.Split('\n').Where(l => l.StartsWith("[ScoresScreen] ")))).ToArray();
+		Assert.Equal(5, views.Length);
+		Assert.Matches("rank: 1.\n.*playerName: Rival\n.*score: 500\n.*rank: <color=red>2.</color>\n.*playerName: <color=red>Player</color>", views[0]);
+		Assert.DoesNotContain("Rival", views[1]);
+		Assert.Contains("playerName: <color=red>Player</color>", views[1]);
+		Assert.Matches("playerName: Rival\n.*score: 300$", views[2]);
+		Assert.Equal("", views[3]);
+		Assert.Contains("score: 300", views[4]);
+		Assert.Contains("Setting picture", output.Substring(output.IndexOf("Progression Start")));
+	}
+
+	[Fact]
+	public void EveryPurchaseAnswersUnpaidAndShowsTheStoreError()
+	{
+		string output = Game.Run(Boot + "press BoostModeScreen.Show;frames 30;press BoostModeScreen.OnButton_UnlockNow;frames 30;screen;" +
+			"press ProcessingScreen.Back;frames 30;press BoostModeScreen.OnButton_RestorePurchases;frames 30;screen;" +
+			"press CustomizationScreen.Show;frames 30;press CustomizationScreen.PreviewTankRider 1;press CustomizationScreen.Buy;frames 30;screen");
+
+		Assert.Contains("UnityIAP: purchase of com.nawiagames.brivilia.boostmode not paid", output);
+		Assert.Equal(2, output.Split("[ProcessingScreen]\n").Length - 1);
+		Assert.Contains("UnityIAP: unknown product com.nawiagames.brivilia.rider_panda", output);
+	}
+
+	[Fact]
+	public void ARunRecordsGameStartAndGameEndEventsWithTheirValues()
+	{
+		string save = Game.NewSave(), log = Path.Combine(save, "analytics.log");
+		Game.Run(Story + "wait 2;" + Die + "press OverlaySubScreen.OnButton_Restart;wait 3;press PlayerTank.Kill;wait 3", save);
+		string[] lines = File.ReadAllLines(log);
+
+		Assert.Equal("Analytics: GameAnalytics Progression Start Industrial:0 score=0", lines[0]);
+		Assert.Matches("^Analytics: GameAnalytics Progression Fail Industrial:0 score=[1-9]", lines[1]);
+		Assert.Contains(lines, l => l.StartsWith("Analytics: GameAnalytics Design GameSummary:Industrial:gamesPlayedCount 1"));
+		Assert.Single(lines, l => l.StartsWith("Analytics: Unity CustomEvent firstGame ") && l.Contains(" gameMode=STORY ") && l.Contains(" gamesPlayed=1 "));
+		Assert.Single(lines, l => l.StartsWith("Analytics: Unity CustomEvent gameSummary ") && l.Contains(" gamesPlayed=2 "));
+		Assert.Equal(2, lines.Count(l => l.Contains("Progression Start")));
+	}
+}
+
+// Jobs 27, 28 and the paid-store rule: engine state that only shows inside the program (one boot for the class).
+public class ServicesInProcessTests : IClassFixture<ServicesInProcessTests.Booted>
+{
+	public class Booted
+	{
+		public Booted()
+		{
+			Application.persistentDataPath = Game.NewSave();
+			Example.Program.Start();
+			Example.Program.Run("frames 300");
+		}
+	}
+
+	class PaidStore : StoreController
+	{
+		public PaidStore(ConfigurationBuilder builder, IStoreListener listener) : base(builder, listener) { }
+		protected override bool Pay(Product product) => true;
+	}
+
+	static string Run(params string[] commands)
+	{
+		var was = System.Console.Out;
+		var output = new StringWriter();
+		System.Console.SetOut(output);
+		try { foreach (var c in commands) Example.Program.Run(c); }
+		finally { System.Console.SetOut(was); }
+		return output.ToString();
+	}
+
+	static AudioSource Source(string clip) => UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == clip);
+
+	[Fact]
+	public void APaidPurchaseWithARefusedReceiptUnlocksNothing()
+	{
+		Assert.True(IAPManager.Instance.initialized);
+		Assert.Equal("0.01 USD", IAPManager.boostModePriceString);
+		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()).AddProduct("com.nawiagames.brivilia.boostmode", ProductType.NonConsumable);
+		IAPManager.Instance.OnInitialized(new PaidStore(builder, IAPManager.Instance), null);
+
+		string output = Run("press BoostModeScreen.Show", "frames 30", "press BoostModeScreen.OnButton_UnlockNow", "frames 30");
+		Assert.Contains("Invalid receipt, not unlocking content", output);
+		Assert.False(PlayerData.Instance.PermanentBoostMode);
+		Assert.DoesNotContain("Purchased product", output);
+	}
+
+	[Fact]
+	public void MusicLoopsFollowsItsVolumeAndJinglesDuckItForTheirLength()
+	{
+		Run("press OptionsScreen.OnSlider_MusicVolume 50", "frames 2");
+		var music = Source("music_main_theme");
+		Assert.True(music.isPlaying && music.loop);
+		Assert.Equal(0.5f, music.volume, 3);
+
+		Run("press MenuScreen.OnButton_Play", "frames 60", "press TutorialScreen.OnButton_Play", "frames 2");
+		var engine = Source("tank_engine");
+		Assert.True(engine.isPlaying && engine.loop);
+		Run("press PlayerTank.Kill", "frames 10");
+		Assert.False(engine != null && engine.isPlaying);
+		Assert.True(Source("game_summary").isPlaying);
+		Assert.Equal(0.15f, music.volume, 3);
+		Run("wait 1.5");
+		Assert.False(Source("game_summary").isPlaying);
+		Assert.Equal(0.5f, music.volume, 3);
+	}
+
+	[Fact]
+	public void TheConsoleKeepsTheLast64Lines()
+	{
+		for (int i = 0; i < 70; i++) global::Console.Print("line " + i);
+		Run("frames 1");
+		var lines = global::Console.Instance.messageContainer.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+		Assert.Equal(64, lines.Length);
+		Assert.EndsWith("] line 6", lines[0]);
+		Assert.EndsWith("] line 69", lines[63]);
+	}
+}
