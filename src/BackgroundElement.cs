@@ -1,25 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// A moving background decoration (LevelResources.BackgroundElements), spawned along the level by
-/// the BackgroundGenerator at a random height, distance, rotation and scale.
+/// A moving background decoration (LevelResources.BackgroundElements), placed by the
+/// BackgroundGenerator as its sibling GroundDecorationElement is by the GroundGenerator.
 /// </summary>
-public class BackgroundElement : MonoBehaviour
+public class BackgroundElement : GroundDecorationElement
 {
-	public MinMax YPosition;
-	public MinMax Rotation;
-	public MinMax DistanceBetween;
-	public MinMax Scale = new MinMax { Min = 1, Max = 1 };
-	Vector3 originalScale = Vector3.one;
-
-	void Awake()
-	{
-		originalScale = transform.localScale;
-	}
-
-	void OnEnable()
-	{
-		transform.localScale = originalScale * Scale.Random;
-		gameObject.transform.rotation = Quaternion.Euler(0f, 0f, Rotation.Random);
-	}
 }
