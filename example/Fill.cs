@@ -25,6 +25,25 @@ namespace Example
             ["TankProgressPage.PowerupSlots"] = 7, ["PowerupsScreen.infoPages"] = 2, ["TankpediaScreen.InfoPages"] = 2, ["EnemyShootingTank.bulletSpawners"] = 2,
             ["ScoresScreen.TopTabs"] = 2, ["ScoresScreen.BottomTabs"] = (int)Level.COUNT, ["ScoresScreen.SocialServicesImages"] = 1 };
 
+        // Texts the scene held: a state object or NGTextReplacer field gets a Text whose replacer has these entries ('|' between entries).
+        static readonly Dictionary<string, string> texts = new Dictionary<string, string>
+        {
+            ["MenuScreen.LevelLockedParent"] = "{lbl_menu_level_locked}", ["MenuScreen.LevelComingSoonParent"] = "{lbl_menu_level_coming_soon}",
+            ["MenuScreen.LevelUnlockingParent"] = "{lbl_menu_level_unlocking}", ["TankProjectSelector.StatusLockedParent"] = "{lbl_research_locked}",
+            ["TankProjectSelector.StatusResearchingParent"] = "{lbl_research_in_progress}", ["TankProjectSelector.StatusCompletedParent"] = "{lbl_research_completed}",
+            ["ProjectCard.LockedParent"] = "{lbl_research_locked}", ["ProjectCard.ProgressParent"] = "{lbl_research_in_progress}",
+            ["SkinInfoPage.unlockContainer"] = "{lbl_rider_unlock}", ["SkinInfoPage.selectContainer"] = "{lbl_rider_select}", ["SkinInfoPage.selectedContainer"] = "{lbl_rider_selected}",
+            ["BoostModeScreen.BoostAlreadyActiveState"] = "{lbl_boost_cooldown}", ["BoostModeScreen.BoostModeActivatedDialog"] = "{lbl_boost_activated}",
+            ["BoostModeScreen.PurchaseCompletedDialog"] = "{lbl_boost_purchase_completed}", ["BoostModeScreen.ActivationTimerTextReplacer"] = "{lbl_boost_activation_time}",
+            ["BoostModeScreen.ActivatedTimeTextReplacer"] = "{lbl_boost_activated_time}", ["BoostModeScreen.PriceTextReplacer"] = "{0}|{lbl_boost_price_unavailable}",
+            ["OptionsScreen.TutorialsOnOffReplacer"] = "{lbl_option_on}|{lbl_option_off}", ["ProcessingScreen.HeaderReplacer"] = "{lbl_processing_header}|{lbl_error_header}",
+            ["ProcessingScreen.FooterReplacer"] = "{lbl_processing_footer}|{lbl_error_footer}",
+            ["NotifierScreen.infoTextReplacer"] = "{lbl_notify_new_powerup}|{lbl_notify_level_unlocked}|{lbl_notify_intel_tutorial}|{lbl_notify_ad_tutorial}",
+            ["SummaryScreen.nextPowerupStatusText"] = "{lbl_summary_next_powerup}", ["ContinueScreen.ReviveInfoText"] = "{lbl_continue_revive_info}",
+            ["VideoOptionsContent.backgroundText"] = "{lbl_option_low}|{lbl_option_high}", ["VideoOptionsContent.postProcessText"] = "{lbl_option_low}|{lbl_option_high}",
+            ["VideoOptionsContent.filmEffectText"] = "{lbl_option_off}|{lbl_option_on}", ["VideoOptionsContent.visualQualityText"] = "{lbl_option_low}|{lbl_option_high}",
+        };
+
         static bool IsGame(Type t) => t.Namespace == null && typeof(MonoBehaviour).IsAssignableFrom(t);
         static bool Skip(Type t) => t == typeof(PlayerTank) || t == typeof(CameraScript) || typeof(ScriptableObject).IsAssignableFrom(t) || IsSingleton(t);
         static bool IsSingleton(Type t) { for (; t != null; t = t.BaseType) if (t.IsGenericType && t.Name.Contains("Singleton")) return true; return false; }
@@ -46,9 +65,21 @@ namespace Example
                         for (int i = 0; i < n; i++) if (ft.IsArray) list[i] = Make(c.transform, f.Name + i, et, depth, prefab); else list.Add(Make(c.transform, f.Name + i, et, depth, prefab));
                         f.SetValue(c, list);
                     }
-                    else if (!Skip(ft) && !(v is UnityEngine.Object o && o != null) && Make(c.transform, f.Name, ft, depth, prefab) is object made) f.SetValue(c, made);
+                    else if (!Skip(ft) && !(v is UnityEngine.Object o && o != null) && Make(c.transform, f.Name, ft, depth, prefab) is object made)
+                    {
+                        f.SetValue(c, made);
+                        if (texts.TryGetValue(key, out string entries)) Label(made as GameObject ?? ((Component)made).gameObject, entries);
+                    }
                 }
             return c;
+        }
+
+        static void Label(GameObject go, string entries)
+        {
+            if (go.GetComponent<Text>() == null) go.AddComponent<Text>();
+            var replacer = go.GetComponent<NGTextReplacer>() ?? go.AddComponent<NGTextReplacer>();
+            replacer.entries = new List<string>(entries.Split('|'));
+            replacer.SwitchEntry(0);
         }
 
         static object Make(Transform parent, string name, Type t, int depth, bool prefab)

@@ -103,7 +103,7 @@ namespace Example
             return t == typeof(string) ? s : Convert.ChangeType(Num(s), t, CultureInfo.InvariantCulture);
         }
 
-        // The open screens and the texts showing on them.
+        // The open screens and the texts showing on them (a text on a page that is only switched on shows with its open screen).
         static void Show()
         {
             foreach (var s in UnityEngine.Object.FindObjectsOfType<UIScreen>().Where(s => s.IsVisible))
@@ -112,7 +112,7 @@ namespace Example
                 foreach (var g in s.GetComponentsInChildren<Graphic>())
                 {
                     string text = g is Text t ? t.text : g is TMPro.TMP_Text tmp ? tmp.text : null;
-                    if (!string.IsNullOrEmpty(text) && g.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + g.name + ": " + text.Replace("\n", "\\n"));
+                    if (!string.IsNullOrEmpty(text) && g.GetComponentsInParent<UIScreen>().FirstOrDefault(p => p.IsVisible) == s) System.Console.WriteLine("[" + s.name + "] " + g.name + ": " + text.Replace("\n", "\\n"));
                 }
             }
         }

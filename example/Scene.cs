@@ -81,6 +81,9 @@ namespace Example
                 o.bgmSlider = Volume(go.transform, "bgmSlider", o.OnSlider_MusicVolume);
                 o.sfxSlider = Volume(go.transform, "sfxSlider", o.OnSlider_EffectsVolume);
                 o.ambientSlider = Volume(go.transform, "ambientSlider", o.OnSlider_AmbientVolume);
+                var video = Obj("VideoOptions", go.transform, v => v.SetActive(false));
+                o.contentElements.Add(video);
+                Fill.Blanks(video.AddComponent<VideoOptionsContent>());
             }
             if (s is PopupManager pm)
             {

@@ -59,7 +59,7 @@ public class PowerupsScreen : UIScreen
 	public void SelectEntry(PowerUpData.PowerUpType powerupType)
 	{
 		var powerUpData = PlayerData.powerUpsData[powerupType];
-		string spriteName = powerUpData.levelData[powerUpData.UnlockedLevel].IconName;
+		string spriteName = powerUpData.levelData[powerUpData.UnlockedLevel < 0 ? 0 : powerUpData.UnlockedLevel].IconName;
         if (currentSelection != powerupType || !isSomethingSelected)
         {
             infoPages[pageIterator].gameObject.SetActive(false);

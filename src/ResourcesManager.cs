@@ -106,7 +106,8 @@ public class ResourcesManager : PersistentSingleton<ResourcesManager>
 				};
 				tankRiderDataList.Add(type, data);
 
-				PersistentSingleton<PlayerData>.Instance.UnlockedRiders[type] = data.Starter ? 1 : 0;
+				if (data.Starter)
+					PersistentSingleton<PlayerData>.Instance.UnlockedRiders[type] = 1;
 			}
 			else
 			{

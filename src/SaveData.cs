@@ -83,7 +83,7 @@ public class SaveData
         UnlockedRiders = new Dictionary<TankRider.Type, int>();
         foreach (TankRider.Type type in Enum.GetValues(typeof(TankRider.Type)))
         {
-            UnlockedRiders.Add(type, 1);
+            UnlockedRiders.Add(type, type == TankRiderType ? 1 : 0);
         }
         LevelUnlockStates = new Dictionary<Level, UnlockState>();
         foreach (Level level in Enum.GetValues(typeof (Level)))
