@@ -102,6 +102,19 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ABoughtRiderStaysUnlockedAcrossStartsAndItsSelectionIsSaved()
+	{
+		string save = Game.NewSave();
+		Game.Run(Boot, save);
+		Prepare(save, data => data.UnlockedRiders[TankRider.Type.PANDA] = 1);
+		Game.Run(Boot + "press CustomizationScreen.Show;frames 60;press CustomizationScreen.PreviewTankRider PANDA;frames 5;press SkinInfoPage.OnButton_Press", save);
+
+		string output = Game.Run(Boot + "press CustomizationScreen.Show;frames 60;screen", save);
+		Assert.Contains("[CustomizationScreen] NameText: Commander\n[CustomizationScreen] NameText: Panda\n[CustomizationScreen] DescriptionText: Selected", output);
+		Assert.Contains("[CustomizationScreen] selectedContainer: Selected\n[CustomizationScreen] nameText: Panda", output);
+	}
+
+	[Fact]
 	public void RewardedBoostIsSavedShowsItsCooldownAndHudTimerAndThePurchaseFailsUnpaid()
 	{
 		string save = Game.NewSave();
