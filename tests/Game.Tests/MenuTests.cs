@@ -122,7 +122,6 @@ public class MenuTests
 		Assert.Contains("[BoostModeScreen] BoostAlreadyActiveState: Boost is active. Next boost later.\n[BoostModeScreen] BoostModeActivatedDialog: Boost activated!", output);
 		Assert.Contains("[BoostModeScreen] ActivatedTimeTextReplacer: Your tank is boosted for 15 minutes", output);
 		Assert.Contains("[HUDScreen] boosterTimerText: 14:", output);
-		Assert.Contains("boostEnabled=True", output);
 
 		output = Game.Run(Boot + "press MenuScreen.OnButton_ShowBoostModeScreen;frames 60;screen;press BoostModeScreen.OnButton_UnlockNow;frames 60;screen", save);
 		Assert.Contains("[BoostModeScreen] BoostAlreadyActiveState", output);

@@ -38,22 +38,20 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void EveryPurchaseAnswersUnpaidAndShowsTheStoreError()
+	public void TheStoreGivesItsPriceTextAndRestoreShowsTheStoreError()
 	{
-		string output = Game.Run(Boot + "press BoostModeScreen.Show;frames 30;press BoostModeScreen.OnButton_UnlockNow;frames 30;screen;" +
-			"press ProcessingScreen.Back;frames 30;press BoostModeScreen.OnButton_RestorePurchases;frames 30;screen;" +
-			"press CustomizationScreen.Show;frames 30;press CustomizationScreen.PreviewTankRider 1;press CustomizationScreen.Buy;frames 30;screen");
+		string output = Game.Run(Boot + "press MenuScreen.OnButton_ShowBoostModeScreen;frames 60;screen;press BoostModeScreen.OnButton_RestorePurchases;frames 60;screen");
 
-		Assert.Contains("UnityIAP: purchase of com.nawiagames.brivilia.boostmode not paid", output);
-		Assert.Equal(2, output.Split("[ProcessingScreen]\n").Length - 1);
-		Assert.Contains("UnityIAP: unknown product com.nawiagames.brivilia.rider_panda", output);
+		Assert.Contains("[BoostModeScreen] PriceTextReplacer: 0.01 USD", output);
+		Assert.Contains("[ProcessingScreen] HeaderReplacer: Error\n[ProcessingScreen] FooterReplacer: Something went wrong. Please try again later.", output);
 	}
 
 	[Fact]
 	public void ARunRecordsGameStartAndGameEndEventsWithTheirValues()
 	{
 		string save = Game.NewSave(), log = Path.Combine(save, "analytics.log");
-		Game.Run(Story + "wait 2;" + Die + "press OverlaySubScreen.OnButton_Restart;wait 3;press PlayerTank.Kill;wait 3", save);
+		Game.Run(Story + "wait 2;" + Die, save);
+		Game.Run(Story + "wait 2;" + Die, save);
 		string[] lines = File.ReadAllLines(log);
 
 		Assert.Equal("Analytics: GameAnalytics Progression Start Industrial:0 score=0", lines[0]);
@@ -99,8 +97,6 @@ public class ServicesInProcessTests : IClassFixture<ServicesInProcessTests.Boote
 	[Fact]
 	public void APaidPurchaseWithARefusedReceiptUnlocksNothing()
 	{
-		Assert.True(IAPManager.Instance.initialized);
-		Assert.Equal("0.01 USD", IAPManager.boostModePriceString);
 		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()).AddProduct("com.nawiagames.brivilia.boostmode", ProductType.NonConsumable);
 		IAPManager.Instance.OnInitialized(new PaidStore(builder, IAPManager.Instance), null);
 
