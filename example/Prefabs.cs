@@ -101,7 +101,7 @@ namespace Example
             Fill.Blanks(rm, asPrefabs: true);
         }
 
-        // Enemy prefabs by Resources name (Enemy/<name>Obj) and the Enemy class each one carries.
+        // Enemy prefabs by Resources name (Enemy/Enemy<name>Obj) and the Enemy class each one carries.
         static readonly Dictionary<string, Type> enemies = new Dictionary<string, Type>
         {
             ["Tank"] = typeof(EnemyTank), ["LongnoseTank"] = typeof(EnemyTank), ["MiniTank"] = typeof(EnemyTank), ["BigTank"] = typeof(EnemyTank),
@@ -112,13 +112,48 @@ namespace Example
             ["MovingHeli"] = typeof(EnemyMovingHeli), ["MinerHeli"] = typeof(EnemyMinerHeli),
         };
 
+        // An enemy: ENEMY-layer body (helis and the teleporter hover), the parts its class uses; parts held by a joint move with the body.
         static GameObject Enemy(string name, Type cls) => Asset("Enemy" + name + "Obj", OnLayer("ENEMY", go =>
         {
             var e = (Enemy)go.GetComponent(cls);
-            e._tankRigidbody = go.GetComponent<Rigidbody2D>();
-            go.GetComponent<BoxCollider2D>().size = new Vector2(3f, 2f);
+            var body = e._tankRigidbody = go.GetComponent<Rigidbody2D>();
+            bool mini = name.StartsWith("Mini"), big = name == "BigTank" || name == "Megahog";
+            go.GetComponent<BoxCollider2D>().size = mini ? new Vector2(1.6f, 1f) : big ? new Vector2(4f, 3f) : new Vector2(3f, 2f);
+            body.mass = e is EnemyADHDTank ? 100f : e is EnemyMoleTank ? 20f : 10f;
+            body.gravityScale = name.Contains("Heli") || e is EnemyTeleportTank ? 0f : 1f;
+            if (big) e.HP = 3f;
             if (name == "Megahog" || name == "Spikes") go.tag = name;
-            if (e is EnemyHeli heli) heli.BombJoint = Obj("bomb", go.transform, null, typeof(Rigidbody2D), typeof(HingeJoint2D)).GetComponent<HingeJoint2D>();
+            Func<string, float, float, float, Transform> part = (n, x, y, z) => Obj(n, go.transform, p => { p.transform.localPosition = new Vector3(x, y, 0f); p.transform.localRotation = Quaternion.Euler(0f, 0f, z); }).transform;
+            Func<string, float, float, string, string, Type, GameObject> held = (n, x, y, layer, tag, joint) => Obj(n, go.transform, p =>
+            {
+                Layer(p, layer); p.tag = tag;
+                p.transform.localPosition = new Vector3(x, y, 0f);
+                ((Joint2D)p.GetComponent(joint)).connectedBody = body;
+            }, typeof(Rigidbody2D), joint, typeof(BoxCollider2D));
+            switch (e)
+            {
+                case EnemyHeli heli:
+                    var bomb = held("Bomb", 0f, -1.6f, "ENEMY_BULLET", null, typeof(HingeJoint2D));
+                    bomb.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
+                    bomb.GetComponent<Rigidbody2D>().gravityScale = 2f;
+                    bomb.AddComponent<EnemyBomb>();
+                    heli.BombJoint = bomb.GetComponent<HingeJoint2D>();
+                    if (name == "HeliBuldoger") Obj("Blade", go.transform, b => { Layer(b, "ENEMY"); b.tag = "AirArmor"; b.transform.localPosition = new Vector3(-1.8f, 0f, 0f); }, typeof(BoxCollider2D));
+                    break;
+                case EnemyMinerHeli _: part("MineSpawner", 0f, -1.5f, 0f); break;
+                case EnemyBuldozer bul:
+                    bul.frontArmorParent = held("FrontArmor", -1.8f, 0f, "ARMOR_FRONT", "Armor", typeof(FixedJoint2D)).transform;
+                    bul.topArmorParent = held("TopArmor", 0f, 1.3f, "ARMOR_TOP", "Armor", typeof(FixedJoint2D)).transform;
+                    bul.planeColliderTop = Obj("PlaneTop", go.transform, t => { Layer(t, "ARMOR_TOP"); t.transform.localPosition = new Vector3(0f, 1f, 0f); }, typeof(BoxCollider2D)).GetComponent<Collider2D>();
+                    break;
+                case EnemyShootingTank shooter: shooter.bulletSpawners = new[] { part("BulletSpawner0", -1f, 1f, 150f), part("BulletSpawner1", -1f, 1f, 165f) }; break;
+                case EnemyTeleportTank tp:
+                    tp.spawnTransform = part("SpawnPoint", -2f, 0f, 0f);
+                    tp.spawnedEnemies = new List<EnemyManager.EnemyType> { EnemyManager.EnemyType.TANK, EnemyManager.EnemyType.MINI_TANK, EnemyManager.EnemyType.SHOOTING_TANK };
+                    break;
+                case EnemyMoleTank mole: mole.drillBody = held("Drill", -1.8f, 0f, "ENEMY", null, typeof(FixedJoint2D)).GetComponent<Rigidbody2D>(); break;
+                case EnemyPoisonTank _: for (int i = 0; i < 2; i++) held("Wheel" + i, -1f + 2f * i, -0.9f, "ENEMY", "Wheel", typeof(HingeJoint2D)); break;
+            }
         }), typeof(Rigidbody2D), typeof(BoxCollider2D), cls);
 
         static LevelResources Level(Level level)
@@ -145,7 +180,7 @@ namespace Example
         public static void Register()
         {
             for (var l = global::Level.Industrial; l < global::Level.COUNT; l++) { var level = l; UnityEngine.Resources.Register("LevelData/" + level, () => Level(level)); }
-            UnityEngine.Resources.Register("Explosion", () => Fx("Explosion"));
+            UnityEngine.Resources.Register("Explosion", () => Asset("Explosion", OnLayer("PLAYER_BULLET", go => go.GetComponent<CircleCollider2D>().isTrigger = true), typeof(ParticleSystem), typeof(ParticleSystemRenderer), typeof(CircleCollider2D), typeof(Explosion)));
             UnityEngine.Resources.Register("BackGround/chests", () => Asset("chests", null, typeof(SpriteRenderer)));
             UnityEngine.Resources.Register("BackGround/player_foto_frame", () => Asset("player_foto_frame", go => Obj("pole", go.transform, null, typeof(BoxCollider2D), typeof(ScorePole))));
             foreach (var e in enemies) { var (n, cls) = (e.Key, e.Value); UnityEngine.Resources.Register("Enemy/Enemy" + n + "Obj", () => Enemy(n, cls)); }

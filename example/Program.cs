@@ -59,6 +59,7 @@ namespace Example
                     case "key": Input.PressKey(Enum.Parse<KeyCode>(a[1], true)); break;
                     case "screen": Show(); break;
                     case "quit": Application.Quit(); break;
+                    case "seed": UnityEngine.Random.InitState(int.Parse(a[1])); break;
                     default: System.Console.WriteLine("error: unknown command '" + a[0] + "'"); break;
                 }
             }
@@ -115,6 +116,9 @@ namespace Example
                     if (!string.IsNullOrEmpty(text) && g.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + g.name + ": " + text.Replace("\n", "\\n"));
                 }
             }
+            // Texts the screens place on the canvas itself (streak names).
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
+                if (t.GetComponentInParent<UIScreen>() == null && t.GetComponentInParent<Canvas>() != null && !string.IsNullOrEmpty(t.text)) System.Console.WriteLine("[Canvas] " + t.name + ": " + t.text);
         }
     }
 }

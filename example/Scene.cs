@@ -72,6 +72,8 @@ namespace Example
             var s = (UIScreen)go.GetComponent(t);
             s.ignoreAutoHideChildren = t == typeof(OverlaySubScreen) || t == typeof(SummaryScreen);
             if (s is AchievementsScreen || s is TankpediaScreen) Obj("Grid", go.transform, null, typeof(GridLayoutGroup));
+            if (s is SpeechBubblesScreen sb) sb.speechBubblePrefab = Asset("SpeechBubble", b => Obj("Text", b.transform, null, typeof(Text)));
+            if (s is StreakScreen st) st.streak = Asset("Streak", k => Obj("Text", k.transform, null, typeof(Text), typeof(Animator)));
             if (s is AchievementsScreen a) a.medalPrefab = Asset("medal", null, typeof(AchievementIcon));
             if (s is MenuScreen m) m.SimplifiedMapPanel = Map(go.transform, "SimplifiedMapPanel", typeof(SimplifiedMapPanel)).GetComponent<SimplifiedMapPanel>();
             if (s is SummaryScreen su)

@@ -81,6 +81,7 @@ public class Enemy : DestroyableObject
     protected Vector3[] rigidBodyPositions;
     protected Quaternion[] rigidBodyRotations;
 
+    float startHP;
     float meForce;
     float startMeForce;
     float endMeForce;
@@ -92,6 +93,7 @@ public class Enemy : DestroyableObject
         transform = gameObject.transform;
 
         canAttack = attack;
+        startHP = HP;
 
         if (TankRigidbody == null)
         {
@@ -131,11 +133,16 @@ public class Enemy : DestroyableObject
         destroyed = false;
 
         attack = canAttack;
+        HP = startHP;
+        hitBy = KillStreak.KilledBy.NULL;
+        killedBulletFireTime = -1f;
 
         for(int i=0;i<rigidBodies.Length;i++)
         {
             if(rigidBodies[i])
             {
+                rigidBodies[i].velocity = Vector2.zero;
+                rigidBodies[i].angularVelocity = 0f;
                 if(hitByMassEffect)
                 {
                     rigidBodies[i].isKinematic = isRigidBodyKinematic[i];

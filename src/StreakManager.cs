@@ -266,6 +266,7 @@ public class StreakManager : Singleton<StreakManager>
 	public void AddStrikeToList(StreakType type)
 	{
 		PlayerData.TotalStatistics.streaks[type] ++;
+		ScreenManager.GetScreen<StreakScreen>().DisplayStreak(streakData[type]);
 		if (System.Enum.IsDefined(typeof(Achievements.AchievementType), type.ToString()))
 		{
 			PersistentSingleton<Achievements>.Instance.Checkachievement ((Achievements.AchievementType)System.Enum.Parse(typeof(Achievements.AchievementType), type.ToString()));
