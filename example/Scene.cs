@@ -24,7 +24,9 @@ namespace Example
         public static void Build()
         {
             Roots.RemoveAll(r => r == null);
-            Add<GameManager>(); Add<GameDataManager>(); Add<LevelManager>(); Add<PlayerData>(); Add<GlobalSettings>(); Add<Console>();
+            Add<GameManager>(); Add<GameDataManager>(); Add<LevelManager>(); Add<PlayerData>();
+            Add<GlobalSettings>(go => typeof(GlobalSettings).GetField("boosterPowerupsOnStart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(go.GetComponent<GlobalSettings>(), new List<PowerUpData.PowerUpType> { PowerUpData.PowerUpType.FORCE_FIELD })); Add<Console>();
             Add<ResourcesManager>(go => Resource(go.GetComponent<ResourcesManager>())); Add<AudioManager>(go => Audio(go.GetComponent<AudioManager>()));
             Add<EffectsManager>(go => Effects(go.GetComponent<EffectsManager>())); Add<IAPManager>(); Add<SocialManager>();
             Add<TransitionManager>(go => Each(go.GetComponent<TransitionManager>(), Fx)); Add<Achievements>();
@@ -73,6 +75,7 @@ namespace Example
             s.ignoreAutoHideChildren = t == typeof(OverlaySubScreen) || t == typeof(SummaryScreen);
             if (s is AchievementsScreen || s is TankpediaScreen) Obj("Grid", go.transform, null, typeof(GridLayoutGroup));
             if (s is SpeechBubblesScreen sb) sb.speechBubblePrefab = Asset("SpeechBubble", b => Obj("Text", b.transform, null, typeof(Text)));
+            if (s is HUDScreen hud) hud.PowerUpIconPrefab = Asset<Image>("PowerUpIcon", null, typeof(Animator));
             if (s is StreakScreen st) st.streak = Asset("Streak", k => Obj("Text", k.transform, null, typeof(Text), typeof(Animator)));
             if (s is AchievementsScreen a) a.medalPrefab = Asset("medal", null, typeof(AchievementIcon));
             if (s is MenuScreen m) m.SimplifiedMapPanel = Map(go.transform, "SimplifiedMapPanel", typeof(SimplifiedMapPanel)).GetComponent<SimplifiedMapPanel>();

@@ -54,4 +54,17 @@ public class InRunTests
 		Assert.Contains("[AchievementsScreen] achievementNameText: Gunner", second);
 		Assert.Contains("[AchievementsScreen] achievementProgressText: 0/500", second);
 	}
+
+	[Fact]
+	public void ThreeRunsEarnTheIntelThatUnlocksForceFieldAndTheBoosterAppliesItAtTheStart()
+	{
+		string dir = Game.NewSave(), rounds = string.Concat(Enumerable.Repeat(string.Concat(Enumerable.Repeat(Look.Replace("screen;", ""), 12)) + "press OverlaySubScreen.OnButton_Restart;frames 300;", 3));
+		Game.Run(Play + rounds, dir);
+
+		string output = Game.Run("frames 300;press BoostModeScreen.OnButton_ShowRewardedAd;frames 30;" + Play.Substring(Play.IndexOf("press MenuScreen")) + "frames 30;screen", dir);
+
+		Assert.Contains("[HUDScreen] powerUpNameText: Force Field", output);
+		Assert.Contains("boostEnabled=True", output);
+		Assert.DoesNotContain("Exception", output);
+	}
 }
