@@ -286,7 +286,8 @@ public class GameManager : PersistentSingleton<GameManager>
 			if (IsBoosterActive)
 			{
 				foreach (PowerUpData.PowerUpType powerup in GlobalSettings.BoosterPowerupsOnStart)
-					Singleton<PowerUpsManager>.Instance.ApplyPowerUp(powerup, PlayerData.powerUpsData[powerup].UnlockedLevel, true);
+					if (PlayerData.powerUpsData[powerup].UnlockedLevel >= 0)
+						Singleton<PowerUpsManager>.Instance.ApplyPowerUp(powerup, PlayerData.powerUpsData[powerup].UnlockedLevel, true);
 				
 				ApplyBonusHP();
 
