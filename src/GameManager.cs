@@ -286,8 +286,7 @@ public class GameManager : PersistentSingleton<GameManager>
 			if (IsBoosterActive)
 			{
 				foreach (PowerUpData.PowerUpType powerup in GlobalSettings.BoosterPowerupsOnStart)
-					if (PlayerData.powerUpsData[powerup].UnlockedLevel >= 0)
-						Singleton<PowerUpsManager>.Instance.ApplyPowerUp(powerup, PlayerData.powerUpsData[powerup].UnlockedLevel, true);
+					Singleton<PowerUpsManager>.Instance.ApplyPowerUp(powerup, PlayerData.powerUpsData[powerup].UnlockedLevel, true);
 				
 				ApplyBonusHP();
 

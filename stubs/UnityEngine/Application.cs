@@ -24,7 +24,7 @@ namespace UnityEngine
         }
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static string identifier => "com.nawiagames.brivilia";
+        public static string identifier => "com.example.tankgame";
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => System.Console.WriteLine("OpenURL: " + url);
         public static void Quit() => Engine.RequestQuit();

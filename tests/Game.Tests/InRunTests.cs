@@ -64,7 +64,7 @@ public class InRunTests
 		string output = Game.Run("frames 300;press BoostModeScreen.OnButton_ShowRewardedAd;frames 30;" + Play.Substring(Play.IndexOf("press MenuScreen")) + "frames 30;screen", dir);
 
 		Assert.Contains("[HUDScreen] powerUpNameText: Force Field", output);
-		Assert.Contains("boostEnabled=True", output);
+		Assert.Contains("[HUDScreen] boosterTimerText: 14:", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 }

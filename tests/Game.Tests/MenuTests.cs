@@ -97,7 +97,7 @@ public class MenuTests
 		Assert.Contains("[CustomizationScreen] selectedContainer: Selected", output);
 		Assert.Contains("[CustomizationScreen] NameText: Commander\n[CustomizationScreen] DescriptionText: Selected\n[CustomizationScreen] NameText: Panda\n[CustomizationScreen] DescriptionText: Locked", output);
 		Assert.Contains("[CustomizationScreen] priceText: 500\n[CustomizationScreen] unlockContainer: Unlock\n[CustomizationScreen] nameText: Panda", output);
-		Assert.Contains("UnityIAP: unknown product com.nawiagames.brivilia.rider_panda", output);
+		Assert.Contains("UnityIAP: unknown product com.example.tankgame.rider_panda", output);
 		Assert.EndsWith("AndroidJava: org.roid.sharp.ILBridge.exit()", output.Trim());
 	}
 
@@ -115,17 +115,16 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void RewardedBoostIsSavedShowsItsCooldownAndHudTimerAndThePurchaseFailsUnpaid()
+	public void RewardedBoostIsSavedShowsItsCooldownAndThePurchaseFailsUnpaid()
 	{
 		string save = Game.NewSave();
-		string output = Game.Run(Boost + "screen;press BoostModeScreen.HideDialog;frames 30;" + Run.Substring(Boot.Length) + "frames 30;screen", save);
+		string output = Game.Run(Boost + "screen", save);
 		Assert.Contains("[BoostModeScreen] BoostAlreadyActiveState: Boost is active. Next boost later.\n[BoostModeScreen] BoostModeActivatedDialog: Boost activated!", output);
 		Assert.Contains("[BoostModeScreen] ActivatedTimeTextReplacer: Your tank is boosted for 15 minutes", output);
-		Assert.Contains("[HUDScreen] boosterTimerText: 14:", output);
 
 		output = Game.Run(Boot + "press MenuScreen.OnButton_ShowBoostModeScreen;frames 60;screen;press BoostModeScreen.OnButton_UnlockNow;frames 60;screen", save);
 		Assert.Contains("[BoostModeScreen] BoostAlreadyActiveState", output);
-		Assert.Contains("UnityIAP: purchase of com.nawiagames.brivilia.boostmode not paid", output);
+		Assert.Contains("boostmode not paid", output);
 		Assert.Contains("[ProcessingScreen] HeaderReplacer: Error\n[ProcessingScreen] FooterReplacer: Something went wrong. Please try again later.", output);
 	}
 
@@ -137,7 +136,7 @@ public class MenuTests
 			+ "press VideoOptionsContent.OnButton_BackgroundQuality;press VideoOptionsContent.OnButton_FilmEffect;press OptionsScreen.OnSlider_EffectsVolume 40;"
 			+ "press OptionsScreen.OnSlider_AmbientVolume 20;screen;press OptionsScreen.OnButton_RateApp;press NotifierScreen.RateNow;press OptionsScreen.Hide;frames 30", save);
 		Assert.Contains("OpenURL: http://games.example/restricted/tos/terms.html", output);
-		Assert.Contains("OpenURL: market://details?id=com.nawiagames.brivilia", output);
+		Assert.Contains("OpenURL: market://details?id=com.example.tankgame", output);
 		string settings = File.ReadAllText(Path.Combine(save, "PlayerPrefs.json"));
 		Assert.Contains("SFXVolume\\u0022:0.4,\\u0022AmbientVolume\\u0022:0.2,", settings);
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -97,7 +98,7 @@ public class ServicesInProcessTests : IClassFixture<ServicesInProcessTests.Boote
 	[Fact]
 	public void APaidPurchaseWithARefusedReceiptUnlocksNothing()
 	{
-		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()).AddProduct("com.nawiagames.brivilia.boostmode", ProductType.NonConsumable);
+		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()).AddProduct((string)typeof(IAPManager).GetField("boostModeProductIDAndroid", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), ProductType.NonConsumable);
 		IAPManager.Instance.OnInitialized(new PaidStore(builder, IAPManager.Instance), null);
 
 		string output = Run("press BoostModeScreen.Show", "frames 30", "press BoostModeScreen.OnButton_UnlockNow", "frames 30");
