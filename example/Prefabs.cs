@@ -10,7 +10,10 @@ namespace Example
     public static class Prefabs
     {
         public static readonly string[] Layers = { "GROUND", "PLAYER", "ENEMY", "PLAYER_BULLET", "ENEMY_BULLET", "CHECKPOINT", "CEILING", "CEILING_COLLIDER",
-            "ARMOR_FRONT", "ARMOR_TOP", "DESTROYED_OBJECT", "FORCE_FIELD", "GUN_BLADE", "MAGNETIC" };
+            "ARMOR_FRONT", "ARMOR_TOP", "DESTROYED_OBJECT", "FORCE_FIELD", "GUN_BLADE", "MAGNETIC", "ITEMS" };
+        // The project's layer collision matrix: pairs that never touch (shells pass their own side, pickups only meet the tank).
+        public static readonly string[][] Ignored = { new[] { "PLAYER_BULLET", "PLAYER", "PLAYER_BULLET", "ITEMS" }, new[] { "ENEMY_BULLET", "ENEMY", "ENEMY_BULLET", "ITEMS" },
+            new[] { "ITEMS", "ENEMY", "ITEMS" } };
 
         // A game object (a prefab when made inside Engine.Asset) with components; setup wires fields before the blanks fill the rest.
         public static GameObject Obj(string name, Transform parent, Action<GameObject> setup, params Type[] types)
@@ -51,7 +54,11 @@ namespace Example
             Obj("trail", go.transform, null, typeof(TrailRenderer));
         }), typeof(Rigidbody2D), typeof(CircleCollider2D), type);
 
-        static GameObject Pickup<T>(string name, string layer) => Asset(name, OnLayer(layer, go => go.GetComponent<Collider2D>().isTrigger = true), typeof(BoxCollider2D), typeof(T));
+        static GameObject Pickup<T>(string name, string layer) => Asset(name, OnLayer(layer, go =>
+        {
+            go.GetComponent<Collider2D>().isTrigger = true;
+            if (go.GetComponent<Rigidbody2D>() is Rigidbody2D rb) rb.isKinematic = true;
+        }), typeof(BoxCollider2D), typeof(T));
 
         public static void Effects(EffectsManager fx)
         {
@@ -80,7 +87,8 @@ namespace Example
                 {
                     var r = go.GetComponent<TankRider>();
                     r.riderType = type;
-                    r.mainRigidbody = Obj("body", go.transform, null, typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<Rigidbody2D>();
+                    Layer(go, "PLAYER");
+                    r.mainRigidbody = Obj("body", go.transform, b => Layer(b, "PLAYER"), typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<Rigidbody2D>();
                 }));
             rm.PowerupPickup = Pickup<PowerUp>("PowerupPickup", "CHECKPOINT");
             rm.Checkpoint = Pickup<Checkpoint>("Checkpoint", "CHECKPOINT").GetComponent<Checkpoint>();
@@ -145,7 +153,11 @@ namespace Example
         public static void Register()
         {
             for (var l = global::Level.Industrial; l < global::Level.COUNT; l++) { var level = l; UnityEngine.Resources.Register("LevelData/" + level, () => Level(level)); }
-            UnityEngine.Resources.Register("Explosion", () => Fx("Explosion"));
+            UnityEngine.Resources.Register("Explosion", () => Asset("Explosion", OnLayer("PLAYER_BULLET", go =>   // the player's blast: a growing trigger circle
+            {
+                go.GetComponent<Rigidbody2D>().isKinematic = true;
+                go.GetComponent<CircleCollider2D>().isTrigger = true;
+            }), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(MeshRenderer), typeof(ParticleSystem), typeof(Explosion)));
             UnityEngine.Resources.Register("BackGround/chests", () => Asset("chests", null, typeof(SpriteRenderer)));
             UnityEngine.Resources.Register("BackGround/player_foto_frame", () => Asset("player_foto_frame", go => Obj("pole", go.transform, null, typeof(BoxCollider2D), typeof(ScorePole))));
             foreach (var e in enemies) { var (n, cls) = (e.Key, e.Value); UnityEngine.Resources.Register("Enemy/Enemy" + n + "Obj", () => Enemy(n, cls)); }

@@ -24,6 +24,7 @@ namespace Example
         public static void Start()
         {
             for (int i = 0; i < Prefabs.Layers.Length; i++) LayerMask.Register(Prefabs.Layers[i], 8 + i);
+            foreach (var row in Prefabs.Ignored) foreach (var other in row.Skip(1)) Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer(row[0]), LayerMask.NameToLayer(other));
             Animator.DefineState("open", 0.25f, false);
             Animator.DefineState("opened", 1f, true);
             Animator.DefineState("closing", 0.25f, false);
@@ -59,6 +60,7 @@ namespace Example
                     case "key": Input.PressKey(Enum.Parse<KeyCode>(a[1], true)); break;
                     case "screen": Show(); break;
                     case "quit": Application.Quit(); break;
+                    case "seed": UnityEngine.Random.InitState(int.Parse(a[1])); break;
                     default: System.Console.WriteLine("error: unknown command '" + a[0] + "'"); break;
                 }
             }

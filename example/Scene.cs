@@ -122,12 +122,19 @@ namespace Example
             {
                 go.tag = "Player";
                 Layer(go, "PLAYER");
-                go.transform.position = new Vector3(0f, 1.5f, 0f);
+                go.transform.position = new Vector3(0f, 6f, 0f);
                 var body = go.GetComponent<Rigidbody2D>();
+                body.mass = 500f;   // heavy: the shot's recoil (PlayerTank.Recoil, 5000 N) slows it by 2 m/s for a step
                 go.GetComponent<BoxCollider2D>().size = new Vector2(3f, 1.2f);
+                go.GetComponent<BoxCollider2D>().isTrigger = true;   // the hull senses side hits (PlayerTank.OnTriggerEnter2D); the wheels carry the tank
                 var tank = go.GetComponent<PlayerTank>();
-                Obj("Chassis", go.transform, c => { Layer(c, "PLAYER"); c.GetComponent<BoxCollider2D>().isTrigger = true; c.GetComponent<BoxCollider2D>().size = new Vector2(3f, 1.4f); },
-                    typeof(BoxCollider2D), typeof(Chassis));
+                Obj("Chassis", go.transform, c =>   // the underside between the wheels: what lands on an enemy
+                {
+                    Layer(c, "PLAYER");
+                    c.GetComponent<BoxCollider2D>().isTrigger = true;
+                    c.GetComponent<BoxCollider2D>().offset = new Vector2(0f, -1f);
+                    c.GetComponent<BoxCollider2D>().size = new Vector2(2.4f, 0.6f);
+                }, typeof(BoxCollider2D), typeof(Chassis));
                 var wheels = Obj("Wheels", go.transform, null).transform;
                 for (int i = 0; i < 3; i++)
                     Obj("Wheel" + i, wheels, w =>
@@ -136,7 +143,7 @@ namespace Example
                         Layer(w, "PLAYER");
                         w.transform.localPosition = new Vector3(-1f + i, -0.9f, 0f);
                         w.GetComponent<HingeJoint2D>().connectedBody = body;
-                    }, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HingeJoint2D), typeof(PlayerWheel));
+                    }, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HingeJoint2D), typeof(PlayerWheel), typeof(CollisionInfo));
                 var turret = Obj("Turret", go.transform, t => t.transform.localPosition = new Vector3(0.3f, 0.7f, 0f)).transform;
                 tank.barrelObject = Obj("Barrel", turret, null, typeof(Barrel)).GetComponent<Barrel>();
                 tank.riderParentRigidbody = Obj("RiderSeat", go.transform, r => r.GetComponent<FixedJoint2D>().connectedBody = body,
