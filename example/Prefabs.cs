@@ -58,6 +58,7 @@ namespace Example
         {
             go.GetComponent<Collider2D>().isTrigger = true;
             if (go.GetComponent<Rigidbody2D>() is Rigidbody2D rb) rb.isKinematic = true;
+            if (go.GetComponent<Checkpoint>() != null) { go.GetComponent<BoxCollider2D>().offset = new Vector2(0f, 3f); go.GetComponent<BoxCollider2D>().size = new Vector2(1f, 6f); }   // a gate the tank drives through
         }), typeof(BoxCollider2D), typeof(T));
 
         public static void Effects(EffectsManager fx)

@@ -116,6 +116,8 @@ namespace Example
                     string text = g is Text t ? t.text : g is TMPro.TMP_Text tmp ? tmp.text : null;
                     if (!string.IsNullOrEmpty(text) && g.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + g.name + ": " + text.Replace("\n", "\\n"));
                 }
+                foreach (var c in s.GetComponentsInChildren<OldschoolCounter>()) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + (int)c.count);   // the rolling digits
+                foreach (var c in s.GetComponentsInChildren<Slider>()) if (c.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + c.value.ToString("0.00", CultureInfo.InvariantCulture));
             }
         }
     }

@@ -72,6 +72,14 @@ namespace Example
             var s = (UIScreen)go.GetComponent(t);
             s.ignoreAutoHideChildren = t == typeof(OverlaySubScreen) || t == typeof(SummaryScreen);
             if (s is AchievementsScreen || s is TankpediaScreen) Obj("Grid", go.transform, null, typeof(GridLayoutGroup));
+            if (s is HUDScreen hud)   // the checkpoint bar holds its slider and label; the endless marker shows its sign
+            {
+                hud.sliderParent = Obj("sliderParent", go.transform, null);
+                hud.checkpointSlider = Obj("checkpointSlider", hud.sliderParent.transform, null, typeof(Slider)).GetComponent<Slider>();
+                hud.checkpointText = Obj("checkpointText", hud.sliderParent.transform, null, typeof(Text)).GetComponent<Text>();
+                hud.endlessStateObject = Obj("endlessStateObject", go.transform, e => Obj("endlessText", e.transform, t => t.GetComponent<Text>().text = "\u221e", typeof(Text)));
+            }
+            if (s is SpeechBubblesScreen sb) sb.speechBubblePrefab = Asset("SpeechBubble", b => Obj("Text", b.transform, null, typeof(Text)), typeof(RectTransform));
             if (s is AchievementsScreen a) a.medalPrefab = Asset("medal", null, typeof(AchievementIcon));
             if (s is MenuScreen m) m.SimplifiedMapPanel = Map(go.transform, "SimplifiedMapPanel", typeof(SimplifiedMapPanel)).GetComponent<SimplifiedMapPanel>();
             if (s is SummaryScreen su)

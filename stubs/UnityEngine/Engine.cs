@@ -183,6 +183,7 @@ namespace UnityEngine
         {
             if (!c.enabledOn) return;
             c.enabledOn = false;
+            if (c is Rigidbody2D rb) { rb.velocity = Vector2.zero; rb.angularVelocity = 0f; rb.force = Vector2.zero; }   // its physics body goes; a reactivated one starts at rest
             Call(c, "OnDisable");
         }
 

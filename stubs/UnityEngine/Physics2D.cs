@@ -2,6 +2,7 @@
 // Host API: LayerMask.Register(name, layer) gives a layer name its number (built in: Default 0, TransparentFX 1, Ignore Raycast 2, Water 4, UI 5);
 //   Physics2D.IgnoreLayerCollision(a, b[, ignore]) keeps two layers from touching (Unity's layer collision matrix, all layers touch by default);
 //   Rigidbody2D.mass (1) divides forces; Collider2D.offset, BoxCollider2D.size (1,1), CircleCollider2D.radius (0.5), PolygonCollider2D.points shape colliders.
+// A deactivated object's Rigidbody2D loses its velocity (Unity removes its body from the world and rebuilds it at rest): pooled shells start anew.
 // Each fixed step the engine calls Physics2D.Simulate(dt): bodies move, dynamic ones are pushed out of static colliders, trigger/collision messages are sent.
 using System;
 using System.Collections.Generic;
