@@ -79,6 +79,11 @@ namespace Example
                 hud.checkpointText = Obj("checkpointText", hud.sliderParent.transform, null, typeof(Text)).GetComponent<Text>();
                 hud.endlessStateObject = Obj("endlessStateObject", go.transform, e => Obj("endlessText", e.transform, t => t.GetComponent<Text>().text = "\u221e", typeof(Text)));
             }
+            if (s is NotifierScreen ns)   // the new power-up notice: its icon sits in the info container
+            {
+                ns.powerupInfoContainer = Obj("powerupInfoContainer", go.transform, null);
+                ns.powerupIcon = Obj("powerupIcon", ns.powerupInfoContainer.transform, null, typeof(Image));
+            }
             if (s is SpeechBubblesScreen sb) sb.speechBubblePrefab = Asset("SpeechBubble", b => Obj("Text", b.transform, null, typeof(Text)), typeof(RectTransform));
             if (s is AchievementsScreen a) a.medalPrefab = Asset("medal", null, typeof(AchievementIcon));
             if (s is MenuScreen m) m.SimplifiedMapPanel = Map(go.transform, "SimplifiedMapPanel", typeof(SimplifiedMapPanel)).GetComponent<SimplifiedMapPanel>();
