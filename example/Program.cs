@@ -24,6 +24,7 @@ namespace Example
         public static void Start()
         {
             for (int i = 0; i < Prefabs.Layers.Length; i++) LayerMask.Register(Prefabs.Layers[i], 8 + i);
+            foreach (var row in Prefabs.Ignored) foreach (var other in row.Skip(1)) Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer(row[0]), LayerMask.NameToLayer(other));
             Animator.DefineState("open", 0.25f, false);
             Animator.DefineState("opened", 1f, true);
             Animator.DefineState("closing", 0.25f, false);
@@ -115,6 +116,8 @@ namespace Example
                     string text = g is Text t ? t.text : g is TMPro.TMP_Text tmp ? tmp.text : null;
                     if (!string.IsNullOrEmpty(text) && g.GetComponentsInParent<UIScreen>().FirstOrDefault(p => p.IsVisible) == s) System.Console.WriteLine("[" + s.name + "] " + g.name + ": " + text.Replace("\n", "\\n"));
                 }
+                foreach (var c in s.GetComponentsInChildren<OldschoolCounter>()) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + (int)c.count);   // the rolling digits
+                foreach (var c in s.GetComponentsInChildren<Slider>()) if (c.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + c.value.ToString("0.00", CultureInfo.InvariantCulture));
             }
             // Texts the screens place on the canvas itself (streak names).
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())

@@ -74,8 +74,20 @@ namespace Example
             var s = (UIScreen)go.GetComponent(t);
             s.ignoreAutoHideChildren = t == typeof(OverlaySubScreen) || t == typeof(SummaryScreen);
             if (s is AchievementsScreen || s is TankpediaScreen) Obj("Grid", go.transform, null, typeof(GridLayoutGroup));
-            if (s is SpeechBubblesScreen sb) sb.speechBubblePrefab = Asset("SpeechBubble", b => Obj("Text", b.transform, null, typeof(Text)));
-            if (s is HUDScreen hud) hud.PowerUpIconPrefab = Asset<Image>("PowerUpIcon", null, typeof(Animator));
+            if (s is HUDScreen hud)   // the checkpoint bar holds its slider and label; the endless marker shows its sign
+            {
+                hud.sliderParent = Obj("sliderParent", go.transform, null);
+                hud.checkpointSlider = Obj("checkpointSlider", hud.sliderParent.transform, null, typeof(Slider)).GetComponent<Slider>();
+                hud.checkpointText = Obj("checkpointText", hud.sliderParent.transform, null, typeof(Text)).GetComponent<Text>();
+                hud.endlessStateObject = Obj("endlessStateObject", go.transform, e => Obj("endlessText", e.transform, t => t.GetComponent<Text>().text = "\u221e", typeof(Text)));
+                hud.PowerUpIconPrefab = Asset<Image>("PowerUpIcon", null, typeof(Animator));
+            }
+            if (s is NotifierScreen ns)   // the new power-up notice: its icon sits in the info container
+            {
+                ns.powerupInfoContainer = Obj("powerupInfoContainer", go.transform, null);
+                ns.powerupIcon = Obj("powerupIcon", ns.powerupInfoContainer.transform, null, typeof(Image));
+            }
+            if (s is SpeechBubblesScreen sb) sb.speechBubblePrefab = Asset("SpeechBubble", b => Obj("Text", b.transform, null, typeof(Text)), typeof(RectTransform));
             if (s is StreakScreen st) st.streak = Asset("Streak", k => Obj("Text", k.transform, null, typeof(Text), typeof(Animator)));
             if (s is AchievementsScreen a) a.medalPrefab = Asset("medal", null, typeof(AchievementIcon));
             if (s is MenuScreen m) m.SimplifiedMapPanel = Map(go.transform, "SimplifiedMapPanel", typeof(SimplifiedMapPanel)).GetComponent<SimplifiedMapPanel>();
@@ -130,12 +142,19 @@ namespace Example
             {
                 go.tag = "Player";
                 Layer(go, "PLAYER");
-                go.transform.position = new Vector3(0f, 1.5f, 0f);
+                go.transform.position = new Vector3(0f, 6f, 0f);
                 var body = go.GetComponent<Rigidbody2D>();
+                body.mass = 500f;   // heavy: the shot's recoil (PlayerTank.Recoil, 5000 N) slows it by 2 m/s for a step
                 go.GetComponent<BoxCollider2D>().size = new Vector2(3f, 1.2f);
+                go.GetComponent<BoxCollider2D>().isTrigger = true;   // the hull senses side hits (PlayerTank.OnTriggerEnter2D); the wheels carry the tank
                 var tank = go.GetComponent<PlayerTank>();
-                Obj("Chassis", go.transform, c => { Layer(c, "PLAYER"); c.GetComponent<BoxCollider2D>().isTrigger = true; c.GetComponent<BoxCollider2D>().size = new Vector2(3f, 1.4f); },
-                    typeof(BoxCollider2D), typeof(Chassis));
+                Obj("Chassis", go.transform, c =>   // the underside between the wheels: what lands on an enemy
+                {
+                    Layer(c, "PLAYER");
+                    c.GetComponent<BoxCollider2D>().isTrigger = true;
+                    c.GetComponent<BoxCollider2D>().offset = new Vector2(0f, -1f);
+                    c.GetComponent<BoxCollider2D>().size = new Vector2(2.4f, 0.6f);
+                }, typeof(BoxCollider2D), typeof(Chassis));
                 var wheels = Obj("Wheels", go.transform, null).transform;
                 for (int i = 0; i < 3; i++)
                     Obj("Wheel" + i, wheels, w =>
@@ -144,7 +163,7 @@ namespace Example
                         Layer(w, "PLAYER");
                         w.transform.localPosition = new Vector3(-1f + i, -0.9f, 0f);
                         w.GetComponent<HingeJoint2D>().connectedBody = body;
-                    }, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HingeJoint2D), typeof(PlayerWheel));
+                    }, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HingeJoint2D), typeof(PlayerWheel), typeof(CollisionInfo));
                 var turret = Obj("Turret", go.transform, t => t.transform.localPosition = new Vector3(0.3f, 0.7f, 0f)).transform;
                 tank.barrelObject = Obj("Barrel", turret, null, typeof(Barrel)).GetComponent<Barrel>();
                 tank.riderParentRigidbody = Obj("RiderSeat", go.transform, r => r.GetComponent<FixedJoint2D>().connectedBody = body,
