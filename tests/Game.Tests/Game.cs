@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,5 +34,16 @@ public static class Game
 		string output = process.StandardOutput.ReadToEnd();
 		Assert.True(process.WaitForExit(120000), "the game did not end");
 		return output + error.Result;
+	}
+
+	// A prepared starting state: the save of an earlier start, changed through the game's own SaveData (de)serializer.
+	public static void Prepare(string save, Action<SaveData> change)
+	{
+		string path = Path.Combine(save, "PlayerPrefs.json");
+		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
+		var data = SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
+		change(data);
+		prefs["SaveData"][1] = data.SerializeData();
+		File.WriteAllText(path, JsonSerializer.Serialize(prefs));
 	}
 }

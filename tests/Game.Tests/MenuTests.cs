@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text.Json;
 using Xunit;
 
 // Jobs 2, 18-22: level switch, tank research, catalogues, riders, boost, options.
@@ -11,17 +9,6 @@ public class MenuTests
 	const string Run = Boot + "press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;";
 	const string Boost = Boot + "press MenuScreen.OnButton_ShowBoostModeScreen;frames 60;press BoostModeScreen.OnButton_ShowRewardedAd;frames 30;";
 	const string Video = "press OptionsScreen.Show;frames 30;press OptionsScreen.ChangeContent 0;frames 30;";
-
-	// A save as the finish line leaves it (GameManager.UnlockLevel), made by the game's SaveData from the first start's save.
-	static void Prepare(string save, Action<SaveData> change)
-	{
-		string path = Path.Combine(save, "PlayerPrefs.json");
-		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
-		var data = SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
-		change(data);
-		prefs["SaveData"][1] = data.SerializeData();
-		File.WriteAllText(path, JsonSerializer.Serialize(prefs));
-	}
 
 	[Fact]
 	public void LevelSwitchShowsLockedAndComingSoonLevelsAndWrapsAround()
@@ -44,7 +31,7 @@ public class MenuTests
 	{
 		string save = Game.NewSave();
 		Game.Run(Boot, save);
-		Prepare(save, data => data.LevelUnlockStates[Level.Swamp] = UnlockState.RecentlyUnlocked);
+		Game.Prepare(save, data => data.LevelUnlockStates[Level.Swamp] = UnlockState.RecentlyUnlocked);
 
 		string output = Game.Run(Boot + "screen;wait 5;screen;press NotifierScreen.ButtonContinue;frames 60", save);
 		Assert.Contains("[MenuScreen] LevelNameText: Toxic Swamp", output);
@@ -106,7 +93,7 @@ public class MenuTests
 	{
 		string save = Game.NewSave();
 		Game.Run(Boot, save);
-		Prepare(save, data => data.UnlockedRiders[TankRider.Type.PANDA] = 1);
+		Game.Prepare(save, data => data.UnlockedRiders[TankRider.Type.PANDA] = 1);
 		Game.Run(Boot + "press CustomizationScreen.Show;frames 60;press CustomizationScreen.PreviewTankRider PANDA;frames 5;press SkinInfoPage.OnButton_Press", save);
 
 		string output = Game.Run(Boot + "press CustomizationScreen.Show;frames 60;screen", save);
