@@ -69,7 +69,7 @@ public class MenuTests
 		Assert.Contains("[PowerupsScreen] nameText: Force Field\n[PowerupsScreen] descText: A shield that takes two hits.", output);
 		Assert.Contains("[PowerupsScreen] nameText: Laser", output);
 
-		Game.Run(Run + "wait 30", save);
+		Game.Run("seed 1;" + Run + "wait 30", save);   // seed 1: the first enemy is a mini tank
 		output = Game.Run(Boot + "press TankpediaScreen.Show;frames 60;press TankpediaScreen.SelectEntry MINI_TANK;screen;press TankpediaScreen.SelectEntry MEGAHOG;screen", save);
 		Assert.Contains("[InfoPages0] nameText: Mini Tank\n[InfoPages0] descText: Small and fast. Easy to stomp.", output);
 		Assert.Contains("[InfoPages1] nameText: [ UNKNOWN ]", output);

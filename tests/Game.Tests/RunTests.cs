@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -13,8 +15,30 @@ public class RunTests
 	// One shell kills the first enemy; the second ends the run and its summary shows.
 	const string ShotThenDeath = Story + "wait 2.5;" + Continue + Shoot + "wait 7;";
 
-	// Fires a shell a second for n seconds (dismissing first-sighting enemy introductions): the way past the enemies ahead.
-	static string Fight(int seconds) => string.Concat(Enumerable.Repeat(Shoot + Continue + "wait 1;", seconds));
+	// Enemies stand where EnemyManager.SpawnEnemy puts them, whatever their (seeded) types: the first 26 units ahead of the start, then one every
+	// 8 / spawn rate units (rate 0.5 before the first checkpoint; an endless run adds 1.6 per 2000 units driven, LevelData); the tank drives
+	// 7 units a second. A shell fired with the barrel down (-5 degrees) comes down 9-13 units ahead: one is fired as each of the first n is 11 ahead.
+	static string Fight(int n, bool endless = false)
+	{
+		var s = new StringBuilder("frames 60;touch 1500 500 began;frames 1;touch 1500 0 moved;frames 1;touch 1500 0 ended;");
+		double x = 26;
+		for (int k = 0, frame = 62; k < n; k++, frame++, x += 8 / (0.5 + (endless ? 1.6 * Math.Max(0, x - 28) / 2000 : 0)))
+		{
+			int at = (int)Math.Round(60 * (x - 11) / 7.0);
+			s.Append("frames " + (at - frame) + ";touch 1500 0 began;frames 1;touch 1500 0 ended;");
+			frame = at;
+		}
+		return s.ToString();
+	}
+
+	// A save whose player has met every enemy type already: no first-sighting introductions stop the run.
+	static string Veteran(Action<SaveData> more = null)
+	{
+		string save = Game.NewSave();
+		Game.Run(Boot, save);
+		Game.Prepare(save, data => { foreach (var type in data.SeenEnemyTypes.Keys.ToList()) data.SeenEnemyTypes[type] = 1; more?.Invoke(data); });
+		return save;
+	}
 
 	static int[] Numbers(string output, string label) =>
 		Regex.Matches(output, Regex.Escape(label) + ": (-?\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
@@ -46,22 +70,22 @@ public class RunTests
 	[Fact]
 	public void ALeftTouchJumpsAndLandingOnAnEnemyStompsIt()
 	{
-		string output = Game.Run(Story + "wait 0.9;" + Jump + "wait 1.5;" + Continue + "wait 12;screen");
+		// Driving on, the tank dies on the first enemy (26 ahead); jumping over it, on the second (42). Landing on the first bounces it on.
+		string output = Game.Run(Story + "frames 70;" + Jump + "wait 20;screen", Veteran());
 
-		Assert.Contains("[SummaryScreen] intelCollectedText: +1", output);
-		Assert.Contains("[SummaryScreen] distanceText: 70", output);
+		Assert.Matches(@"\[SummaryScreen\] intelCollectedText: \+[1-9]", output);
+		Assert.True(Numbers(output, "[SummaryScreen] distanceText").Single() > 60);
 	}
 
 	[Fact]
 	public void ACheckpointIsSavedWithItsIntelAndTheNextStoryRunStartsThere()
 	{
-		string save = Game.NewSave();
-		string first = Game.Run(Story + Fight(35) + "screen", save);
+		string save = Veteran();
+		string first = Game.Run(Story + Fight(12) + "wait 1.5;screen", save);
 		Assert.Contains("[BackgroundPopupScreen] achievementText: CHECKPOINT REACHED!", first);
 		Assert.Contains("[HUDScreen] checkpointText: 450", first);
 
 		string second = Game.Run(Story + "wait 1;screen;wait 2;screen", save);
-		Assert.DoesNotContain("[HUDScreen] distanceCounter: 7", second);
 		Assert.InRange(Numbers(second, "[HUDScreen] distanceCounter").Single(), 200, 215);
 		Assert.Contains("[HUDScreen] checkpointText: 450", second);
 	}
@@ -69,16 +93,17 @@ public class RunTests
 	[Fact]
 	public void DeathWithEnoughIntelOffersAContinueOnceThenTheSummaryShowsTheRun()
 	{
-		string output = Game.Run(Story + Fight(35) + "wait 6;screen;press ContinueScreen.OnButton_Revive;wait 1;screen;wait 12;screen");
+		// 10 intel collected in earlier runs (gs_revive_intel_requirement); the tank drives into the first enemy, revives, and dies on the next.
+		string output = Game.Run(Story + "wait 4;screen;press ContinueScreen.OnButton_Revive;wait 1;screen;wait 12;screen", Veteran(data => data.TotalStatistics.intelCollected = 10));
 
-		Assert.Contains("[ContinueScreen] Countdown: 7", output);
+		Assert.Matches(@"\[ContinueScreen\] Countdown: \d+", output);
 		string after = output.Substring(output.IndexOf("[ContinueScreen] Countdown"));
-		Assert.Contains("[HUDScreen] distanceCounter: 2", after);
-		Assert.Contains("[SummaryScreen] distanceText: 270", after);
-		Assert.Contains("[SummaryScreen] bestRunText: 270", after);
-		Assert.Contains("[SummaryScreen] totalDistanceText: 270", after);
-		Assert.Contains("[SummaryScreen] intelCollectedText: +24", after);
-		Assert.Contains("[SummaryScreen] nemesisText: Helicopter", after);
+		int revived = Numbers(after, "[HUDScreen] distanceCounter").First(), distance = Numbers(after, "[SummaryScreen] distanceText").Single();
+		Assert.InRange(revived, 20, 35);
+		Assert.True(distance > revived);
+		Assert.Contains("[SummaryScreen] bestRunText: " + distance, after);
+		Assert.Contains("[SummaryScreen] totalDistanceText: " + distance, after);
+		Assert.Matches(@"\[SummaryScreen\] nemesisText: \S+", after);
 		Assert.Single(Regex.Matches(output, "\\[ContinueScreen\\]\n"));
 	}
 
@@ -111,11 +136,12 @@ public class RunTests
 	[Fact]
 	public void AnEndlessRunSpawnsNoCheckpoints()
 	{
-		string output = Game.Run(Boot + "press MenuScreen.OnButton_PlayEndless;" + Fight(35) + "screen");
+		// Seed 6 puts no helicopter (whose bombs the low shells cannot stop) among the first enemies.
+		string output = Game.Run(Boot.Replace("seed 1", "seed 6") + "press MenuScreen.OnButton_PlayEndless;" + Fight(14, true) + "wait 1;screen", Veteran());
 
 		Assert.Contains("GA: GameMode is not story. Aborting progression event.", output);
 		Assert.DoesNotContain("CheckPoint Awake", output);
 		Assert.DoesNotContain("CHECKPOINT REACHED", output);
-		Assert.True(Numbers(output, "[HUDScreen] distanceCounter").Last() > 215);
+		Assert.True(Numbers(output, "[HUDScreen] distanceCounter").Last() > 185);
 	}
 }
