@@ -65,7 +65,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type) => components.Find(c => c.GetType().Name == type);
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
@@ -102,13 +101,6 @@ namespace UnityEngine
         {
             if (!Engine.Message(this, methodName, value) && options == SendMessageOptions.RequireReceiver && activeInHierarchy && !asset)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (var go in GetComponentsInChildren<Transform>()) any |= Engine.Message(go.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver && activeInHierarchy && !asset)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         // name, or a path "a/b" matched from the end (a leading "/" anchors it at a root), over active objects.

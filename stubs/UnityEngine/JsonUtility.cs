@@ -30,7 +30,7 @@ namespace UnityEngine
             return (T)o;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             try
             {

@@ -19,10 +19,5 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Routines.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Routines.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Routines.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => Routines.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Routines.invokes.Exists(i => i.owner == this && i.method == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

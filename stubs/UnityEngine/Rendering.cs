@@ -115,7 +115,6 @@ namespace UnityEngine
         }
         public void SetFloat(string property, float value) => SetFloat(Shader.PropertyToID(property), value);
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
-        public float GetFloat(string property) => floats.TryGetValue(Shader.PropertyToID(property), out float v) ? v : 0f;
     }
 
     public class Texture : Object
