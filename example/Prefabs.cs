@@ -51,7 +51,7 @@ namespace Example
         {
             go.GetComponent<CircleCollider2D>().radius = 0.25f;
             go.GetComponent<CircleCollider2D>().isTrigger = true;
-            Obj("trail", go.transform, null, typeof(TrailRenderer));
+            Obj("trail", go.transform, null, typeof(TrailRenderer), typeof(ParticleSystem));   // the smoke its shooter scales
         }), typeof(Rigidbody2D), typeof(CircleCollider2D), type);
 
         static GameObject Pickup<T>(string name, string layer) => Asset(name, OnLayer(layer, go =>
@@ -94,6 +94,8 @@ namespace Example
             rm.PowerupPickup = Pickup<PowerUp>("PowerupPickup", "CHECKPOINT");
             rm.Checkpoint = Pickup<Checkpoint>("Checkpoint", "CHECKPOINT").GetComponent<Checkpoint>();
             rm.FinishLine = Pickup<Checkpoint>("FinishLine", "CHECKPOINT").GetComponent<Checkpoint>();
+            rm.FinishLine.IsFinishLine = true;   // the finish gate reaches the sky: a tank in the air still crosses it
+            rm.FinishLine.GetComponent<BoxCollider2D>().size = new Vector2(1f, 60f); rm.FinishLine.GetComponent<BoxCollider2D>().offset = new Vector2(0f, 30f);
             rm.IntelParticle = Pickup<IntelParticle>("IntelParticle", "CHECKPOINT").GetComponent<IntelParticle>();
             rm.SmashAfterShock = Asset<AfterShock>("SmashAfterShock");
             rm.PowerupEndAnimation = Asset<PowerUpEndAnimation>("PowerupEndAnimation");
