@@ -118,6 +118,7 @@ namespace Example
                 }
                 foreach (var c in s.GetComponentsInChildren<OldschoolCounter>()) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + (int)c.count);   // the rolling digits
                 foreach (var c in s.GetComponentsInChildren<Slider>()) if (c.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + c.value.ToString("0.00", CultureInfo.InvariantCulture));
+                foreach (var c in s.GetComponentsInChildren<Image>()) if (c.fillAmount > 0f && c.fillAmount < 1f && c.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + c.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));   // running timers
             }
             // Texts the screens place on the canvas itself (streak names).
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())

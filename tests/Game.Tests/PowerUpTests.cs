@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using Type = PowerUpData.PowerUpType;
+
+// Jobs 10 and 12's end: power-up pickups, their effects, timers and end animations, the booster's start power-up; the finish line.
+public class PowerUpTests
+{
+	const string Boot = "frames 300;";
+	const string Story = "press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;";
+	const string Booster = Boot + "press BoostModeScreen.OnButton_ShowRewardedAd;frames 30";
+	// A second of the fight: fire, dismiss a first-sighting introduction, revive if offered, jump.
+	const string Fight = "touch 1500 500 began;frames 2;touch 1500 500 ended;press EnemyTutorialScreen.OnButton_Continue;press ContinueScreen.OnButton_Revive;wait 0.5;"
+		+ "touch 300 500 began;frames 6;touch 300 500 ended;wait 0.5;";
+
+	// A save made by the game's SaveData from the first start's save (boot commands first), then changed.
+	static string Prepared(string first, Action<SaveData> change)
+	{
+		string save = Game.NewSave();
+		Game.Run(first, save);
+		string path = Path.Combine(save, "PlayerPrefs.json");
+		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
+		var data = SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
+		change(data);
+		prefs["SaveData"][1] = data.SerializeData();
+		File.WriteAllText(path, JsonSerializer.Serialize(prefs));
+		return save;
+	}
+
+	// At the last-but-one checkpoint of the first level (power-ups spawn from there on), with the intel given.
+	static string LastStretch(int intel, string first = Boot) => Prepared(first, d => { d.CheckpointIndex[Level.Industrial] = 4; d.TotalStatistics.intelCollected = intel; });
+
+	static string Fights(int seconds) => string.Concat(Enumerable.Repeat(Fight, seconds));
+
+	static SaveData Saved(string save)
+	{
+		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
+		return SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
+	}
+
+	static string Looks(int times) => string.Concat(Enumerable.Repeat(Fights(4) + "press EnemyTutorialScreen.OnButton_Continue;frames 2;screen;", times));
+
+	[Fact]
+	public void TheBoosterAppliesItsStartPowerUpAndPickupsOnceUnlockedApplyTheirsWithARunningTimerThatEnds()
+	{
+		string locked = LastStretch(0), unlocked = LastStretch(10000, Booster);
+		string output = Game.Run("seed 2;" + Boot + Story + Looks(4), locked);
+		Assert.DoesNotContain("powerUpNameText", output);
+		Assert.DoesNotContain(Saved(locked).PowerUpTutorial.Values, v => v != 0);
+
+		output = Game.Run("seed 2;" + Boot + Story + Looks(14), unlocked);
+		string[] shown = output.Split("[HUDScreen]\n").Skip(1).ToArray();
+		int[] timers = shown.Select(s => Regex.Matches(s, @"powerupTimers\d: 0\.\d\d").Count).ToArray();
+		var first = Regex.Matches(output, @"powerupTimers0: (0\.\d\d)").Select(m => double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		Assert.Contains("[HUDScreen] powerUpNameText: Force Field", shown[0]);
+		Assert.True(first[0] > 0.5 && first.Min() < first[0]);
+		Assert.Contains(Saved(unlocked).PowerUpTutorial.Values, v => v == 1);
+		Assert.Contains(shown, s => Regex.IsMatch(s, @"powerUpNameText: (?!Force Field)[^\n]+\n(?:[^\n]*\n)*?[^\n]*powerupTimers\d: 0\.9\d"));
+		Assert.Contains(timers.Skip(Array.IndexOf(timers, timers.Max())), n => n < timers.Max());
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void TheFinishLineEndsTheLevelKeepsTheBestDistanceUnlocksTheNextAreaAndShowsTheSummary()
+	{
+		string save = LastStretch(10000, Booster);
+		string output = Game.Run("seed 5;" + Boot + Story + Fights(150) + "wait 5;screen", save);
+
+		Assert.Contains("[BackgroundPopupScreen] achievementText: AREA COMPLETED!", output);
+		Assert.Contains("[SummaryScreen] distanceText: 1 500", output);
+		Assert.Contains("[SummaryScreen] bestRunText: 1 500", output);
+		Assert.Contains("[HUDScreen] checkpointSlider: 1.00", output);
+
+		output = Game.Run(Boot + "screen", save);
+		Assert.Contains("[MenuScreen] LevelNameText: Toxic Swamp", output);
+		Assert.Contains("[MenuScreen] LevelUnlockingParent: NEW AREA UNLOCKED!", output);
+	}
+}
