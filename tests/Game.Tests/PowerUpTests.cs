@@ -4,11 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
-using Type = PowerUpData.PowerUpType;
 
-// Jobs 10 and 12's end: power-up pickups, their effects, timers and end animations, the booster's start power-up; the finish line.
+// Jobs 10 and 12's end: the booster's start power-up, pickups in the last stretch once unlocked, their HUD timers; the finish line.
 public class PowerUpTests
 {
 	const string Boot = "frames 300;";
