@@ -21,12 +21,7 @@ public class PowerUpTests
 	{
 		string save = Game.NewSave();
 		Game.Run(first, save);
-		string path = Path.Combine(save, "PlayerPrefs.json");
-		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
-		var data = SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
-		change(data);
-		prefs["SaveData"][1] = data.SerializeData();
-		File.WriteAllText(path, JsonSerializer.Serialize(prefs));
+		Game.Prepare(save, change);
 		return save;
 	}
 
