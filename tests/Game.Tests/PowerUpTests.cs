@@ -4,7 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using T = PowerUpData.PowerUpType;
 
 // Jobs 10 and 12's end: the booster's start power-up, pickups in the last stretch once unlocked, their HUD timers; the finish line.
 public class PowerUpTests
@@ -72,5 +75,63 @@ public class PowerUpTests
 		output = Game.Run(Boot + "screen", save);
 		Assert.Contains("[MenuScreen] LevelNameText: Toxic Swamp", output);
 		Assert.Contains("[MenuScreen] LevelUnlockingParent: NEW AREA UNLOCKED!", output);
+	}
+}
+
+// Job 10's thirteen types, each picked up in a story run from a pickup placed ahead of the tank as PowerUpsManager places them:
+// its effect on the tank, its name and running timer on the HUD, its end animation in the last seconds, its end. Inside the
+// program, where the tank's state shows; the EnemyManager is switched off so that no shot cuts a power-up short.
+[Collection("InProcess")]
+public class PowerUpInProcessTests
+{
+	static readonly (T, Func<PlayerTank, bool>)[] Effects =
+	{
+		(T.BALLOONS, p => p.activeBaloons),
+		(T.BIG_BULLET, p => p.activeBigBullet),
+		(T.BOMBARD, p => p.activeDropBomb),
+		(T.DASH, p => p.fxCenter.GetComponentsInChildren<Transform>(true).Any(t => t.name.StartsWith("DashActiveFx") && t.gameObject.activeSelf)),
+		(T.DOUBLE_JUMP, p => p.maxJumpCount == 2 && p.doubleJumpCaterpillar.gameObject.activeSelf),
+		(T.FORCE_FIELD, p => p.ForceField && p.shieldLife == 2 && p.forceFieldParentObject.activeSelf),
+		(T.GUNBLADE, p => p.barrels.All(b => b.gunblade.activeSelf)),
+		(T.LASER, p => p.activeLaser),
+		(T.MASS_EFFECT, p => p.ActiveMassEffectGun),
+		(T.MULTI_BARREL, p => p.NumberOfBarrels == 3),
+		(T.MUSHROOM, p => p.MushroomScale == 1.5f && p.transform.localScale.x == 1.5f),
+		(T.RAPID_FIRE, p => p.rapidFire == 0.25f),
+		(T.SMASH, p => p.activeSmash),
+	};
+
+	static bool OnHud(string icon) => ScreenManager.GetScreen<HUDScreen>().powerUpGrid.GetComponentsInChildren<Image>().Any(i => i.sprite != null && i.sprite.name == icon);
+	static bool Ending(string icon) => UnityEngine.Object.FindObjectsOfType<PowerUpEndAnimation>().Any(e => e.gameObject.activeInHierarchy && e.Icon != null && e.Icon.sprite != null && e.Icon.sprite.name == icon);
+
+	[Fact]
+	public void EachOfTheThirteenPowerUpsWorksShowsItsTimerAndEndsWithItsEndAnimation()
+	{
+		var saved = PersistentSingleton<PlayerData>.Instance;
+		int checkpoint = saved.CurrentLevelCheckpointIndex;
+		saved.CurrentLevelCheckpointIndex = 0;
+		string output = InProcess.Run("press GameManager.BackToMenu", "frames 60", "press MenuScreen.OnButton_Play", "frames 60");
+		UnityEngine.Object.FindObjectOfType<EnemyManager>().enabled = false;
+		output += InProcess.Run("press TutorialScreen.OnButton_Play", "frames 2");
+		var manager = PowerUpsManager.Instance;
+		var player = GameManager.Instance.Player;
+		foreach (var (type, works) in Effects)
+		{
+			var level = PlayerData.powerUpsData[type].levelData[0];
+			var pickup = UnityEngine.Object.Instantiate(ResourcesManager.Instance.PowerupPickup, player.transform.position + Vector3.right * 3, Quaternion.identity);
+			pickup.GetComponent<PowerUp>().Inititialize(type, 0, manager);
+			string shown = InProcess.Run("wait 1", "screen");
+			Assert.True(works(player) && OnHud(level.IconName), type + " works");
+			Assert.Contains("[HUDScreen] powerUpNameText: " + PlayerData.powerUpsData[type].name + "\n", shown);
+			Assert.Matches(@"powerupTimers0: 0\.[5-9]\d", shown);
+			output += InProcess.Run("wait " + (level.Duration - 2.5f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			Assert.True(works(player) && Ending(level.IconName), type + " ends with its animation");
+			string ended = InProcess.Run("wait 2", "screen");
+			Assert.False(works(player) || OnHud(level.IconName) || Ending(level.IconName) || manager.activePowerUps.Count > 0 || ended.Contains("powerupTimers"), type + " ended");
+			output += shown + ended;
+		}
+		Assert.DoesNotContain("Exception", output);
+		saved.CurrentLevelCheckpointIndex = checkpoint;
+		InProcess.Run("press GameManager.BackToMenu", "frames 60");
 	}
 }

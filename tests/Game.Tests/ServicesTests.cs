@@ -64,26 +64,18 @@ public class ServicesTests
 	}
 }
 
-// Jobs 27, 28 and the paid-store rule: engine state that only shows inside the program (one boot for the class).
-public class ServicesInProcessTests : IClassFixture<ServicesInProcessTests.Booted>
+// The program booted once in this test process (the engine and the game keep static state): shared by the in-process classes.
+[CollectionDefinition("InProcess")]
+public class InProcess : ICollectionFixture<InProcess>
 {
-	public class Booted
+	public InProcess()
 	{
-		public Booted()
-		{
-			Application.persistentDataPath = Game.NewSave();
-			Example.Program.Start();
-			Example.Program.Run("frames 300");
-		}
+		Application.persistentDataPath = Game.NewSave();
+		Example.Program.Start();
+		Example.Program.Run("frames 300");
 	}
 
-	class PaidStore : StoreController
-	{
-		public PaidStore(ConfigurationBuilder builder, IStoreListener listener) : base(builder, listener) { }
-		protected override bool Pay(Product product) => true;
-	}
-
-	static string Run(params string[] commands)
+	public static string Run(params string[] commands)
 	{
 		var was = System.Console.Out;
 		var output = new StringWriter();
@@ -92,6 +84,20 @@ public class ServicesInProcessTests : IClassFixture<ServicesInProcessTests.Boote
 		finally { System.Console.SetOut(was); }
 		return output.ToString();
 	}
+}
+
+// Jobs 27, 28 and the paid-store rule: engine state that only shows inside the program.
+[Collection("InProcess")]
+public class ServicesInProcessTests
+{
+
+	class PaidStore : StoreController
+	{
+		public PaidStore(ConfigurationBuilder builder, IStoreListener listener) : base(builder, listener) { }
+		protected override bool Pay(Product product) => true;
+	}
+
+	static string Run(params string[] commands) => InProcess.Run(commands);
 
 	static AudioSource Source(string clip) => UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(s => s.clip != null && s.clip.name == clip);
 
