@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Text.Json;
 using Xunit;
 
@@ -45,5 +47,32 @@ public static class Game
 		change(data);
 		prefs["SaveData"][1] = data.SerializeData();
 		File.WriteAllText(path, JsonSerializer.Serialize(prefs));
+	}
+
+	// Enemies stand where EnemyManager.SpawnEnemy puts them, whatever their (seeded) types: the first 26 units ahead of the start, then one every
+	// 8 / spawn rate units (rate 0.5 before the first checkpoint; an endless run adds 1.6 per 2000 units driven, LevelData); the tank drives
+	// 7 units a second. A shell fired with the barrel down (-5 degrees) comes down 9-13 units ahead: one is fired as each of the first n is 11 ahead
+	// (with jump, the tank leaps just after each shot, so the kill comes while it is in the air).
+	public static string Fight(int n, bool endless = false, bool jump = false)
+	{
+		var s = new StringBuilder("frames 60;touch 1500 500 began;frames 1;touch 1500 0 moved;frames 1;touch 1500 0 ended;");
+		double x = 26;
+		for (int k = 0, frame = 62; k < n; k++, frame++, x += 8 / (0.5 + (endless ? 1.6 * Math.Max(0, x - 28) / 2000 : 0)))
+		{
+			int at = (int)Math.Round(60 * (x - 11) / 7.0);
+			s.Append("frames " + (at - frame) + ";touch 1500 0 began;frames 1;touch 1500 0 ended;");
+			frame = at;
+			if (jump) { s.Append("frames 5;touch 300 500 began;frames 6;touch 300 500 ended;"); frame += 11; }
+		}
+		return s.ToString();
+	}
+
+	// A save whose player has met every enemy type already: no first-sighting introductions stop the run.
+	public static string Veteran(Action<SaveData> more = null)
+	{
+		string save = Game.NewSave();
+		Run("seed 1;frames 300;", save);
+		Game.Prepare(save, data => { foreach (var type in data.SeenEnemyTypes.Keys.ToList()) data.SeenEnemyTypes[type] = 1; more?.Invoke(data); });
+		return save;
 	}
 }

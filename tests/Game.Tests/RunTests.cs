@@ -15,31 +15,6 @@ public class RunTests
 	// One shell kills the first enemy; the second ends the run and its summary shows.
 	const string ShotThenDeath = Story + "wait 2.5;" + Continue + Shoot + "wait 7;";
 
-	// Enemies stand where EnemyManager.SpawnEnemy puts them, whatever their (seeded) types: the first 26 units ahead of the start, then one every
-	// 8 / spawn rate units (rate 0.5 before the first checkpoint; an endless run adds 1.6 per 2000 units driven, LevelData); the tank drives
-	// 7 units a second. A shell fired with the barrel down (-5 degrees) comes down 9-13 units ahead: one is fired as each of the first n is 11 ahead.
-	static string Fight(int n, bool endless = false)
-	{
-		var s = new StringBuilder("frames 60;touch 1500 500 began;frames 1;touch 1500 0 moved;frames 1;touch 1500 0 ended;");
-		double x = 26;
-		for (int k = 0, frame = 62; k < n; k++, frame++, x += 8 / (0.5 + (endless ? 1.6 * Math.Max(0, x - 28) / 2000 : 0)))
-		{
-			int at = (int)Math.Round(60 * (x - 11) / 7.0);
-			s.Append("frames " + (at - frame) + ";touch 1500 0 began;frames 1;touch 1500 0 ended;");
-			frame = at;
-		}
-		return s.ToString();
-	}
-
-	// A save whose player has met every enemy type already: no first-sighting introductions stop the run.
-	static string Veteran(Action<SaveData> more = null)
-	{
-		string save = Game.NewSave();
-		Game.Run(Boot, save);
-		Game.Prepare(save, data => { foreach (var type in data.SeenEnemyTypes.Keys.ToList()) data.SeenEnemyTypes[type] = 1; more?.Invoke(data); });
-		return save;
-	}
-
 	static int[] Numbers(string output, string label) =>
 		Regex.Matches(output, Regex.Escape(label) + ": (-?\\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 
@@ -71,7 +46,7 @@ public class RunTests
 	public void ALeftTouchJumpsAndLandingOnAnEnemyStompsIt()
 	{
 		// Driving on, the tank dies on the first enemy (26 ahead); jumping over it, on the second (42). Landing on the first bounces it on.
-		string output = Game.Run(Story + "frames 70;" + Jump + "wait 20;screen", Veteran());
+		string output = Game.Run(Story + "frames 70;" + Jump + "wait 20;screen", Game.Veteran());
 
 		Assert.Matches(@"\[SummaryScreen\] intelCollectedText: \+[1-9]", output);
 		Assert.True(Numbers(output, "[SummaryScreen] distanceText").Single() > 60);
@@ -80,8 +55,8 @@ public class RunTests
 	[Fact]
 	public void ACheckpointIsSavedWithItsIntelAndTheNextStoryRunStartsThere()
 	{
-		string save = Veteran();
-		string first = Game.Run(Story + Fight(12) + "wait 1.5;screen", save);
+		string save = Game.Veteran();
+		string first = Game.Run(Story + Game.Fight(12) + "wait 1.5;screen", save);
 		Assert.Contains("[BackgroundPopupScreen] achievementText: CHECKPOINT REACHED!", first);
 		Assert.Contains("[HUDScreen] checkpointText: 450", first);
 
@@ -94,7 +69,7 @@ public class RunTests
 	public void DeathWithEnoughIntelOffersAContinueOnceThenTheSummaryShowsTheRun()
 	{
 		// 10 intel collected in earlier runs (gs_revive_intel_requirement); the tank drives into the first enemy, revives, and dies on the next.
-		string output = Game.Run(Story + "wait 4;screen;press ContinueScreen.OnButton_Revive;wait 1;screen;wait 12;screen", Veteran(data => data.TotalStatistics.intelCollected = 10));
+		string output = Game.Run(Story + "wait 4;screen;press ContinueScreen.OnButton_Revive;wait 1;screen;wait 12;screen", Game.Veteran(data => data.TotalStatistics.intelCollected = 10));
 
 		Assert.Matches(@"\[ContinueScreen\] Countdown: \d+", output);
 		string after = output.Substring(output.IndexOf("[ContinueScreen] Countdown"));
@@ -137,7 +112,7 @@ public class RunTests
 	public void AnEndlessRunSpawnsNoCheckpoints()
 	{
 		// Seed 6 puts no helicopter (whose bombs the low shells cannot stop) among the first enemies.
-		string output = Game.Run(Boot.Replace("seed 1", "seed 6") + "press MenuScreen.OnButton_PlayEndless;" + Fight(14, true) + "wait 1;screen", Veteran());
+		string output = Game.Run(Boot.Replace("seed 1", "seed 6") + "press MenuScreen.OnButton_PlayEndless;" + Game.Fight(14, true) + "wait 1;screen", Game.Veteran());
 
 		Assert.Contains("GA: GameMode is not story. Aborting progression event.", output);
 		Assert.DoesNotContain("CheckPoint Awake", output);
