@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -59,6 +60,9 @@ public class RunTests
 		string first = Game.Run(Story + Game.Fight(12) + "wait 1.5;screen", save);
 		Assert.Contains("[BackgroundPopupScreen] achievementText: CHECKPOINT REACHED!", first);
 		Assert.Contains("[HUDScreen] checkpointText: 450", first);
+		string log = File.ReadAllText(Path.Combine(save, "analytics.log"));
+		Assert.Matches("Progression Complete Industrial:0 score=\\d+\nAnalytics: GameAnalytics Progression Start Industrial:1 ", log);
+		Assert.Contains("Unity CustomEvent checkpointReached ", log);
 
 		string second = Game.Run(Story + "wait 1;screen;wait 2;screen", save);
 		Assert.InRange(Numbers(second, "[HUDScreen] distanceCounter").Single(), 200, 215);
