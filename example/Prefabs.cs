@@ -130,7 +130,7 @@ namespace Example
             var body = e._tankRigidbody = go.GetComponent<Rigidbody2D>();
             bool mini = name.StartsWith("Mini"), big = name == "BigTank" || name == "Megahog";
             go.GetComponent<BoxCollider2D>().size = mini ? new Vector2(1.6f, 1f) : big ? new Vector2(4f, 3f) : new Vector2(3f, 2f);
-            body.mass = e is EnemyADHDTank ? 100f : e is EnemyMoleTank ? 20f : 10f;
+            body.mass = e is EnemyADHDTank ? 100f : 10f;
             body.gravityScale = name.Contains("Heli") || e is EnemyTeleportTank ? 0f : 1f;
             if (big) e.HP = 3f;
             if (name == "Megahog" || name == "Spikes") go.tag = name;
