@@ -41,13 +41,20 @@ public static class Game
 	// A prepared starting state: the save of an earlier start, changed through the game's own SaveData (de)serializer.
 	public static void Prepare(string save, Action<SaveData> change)
 	{
-		string path = Path.Combine(save, "PlayerPrefs.json");
-		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
-		var data = SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
+		var prefs = Prefs(save);
+		var data = Saved(prefs);
 		change(data);
 		prefs["SaveData"][1] = data.SerializeData();
-		File.WriteAllText(path, JsonSerializer.Serialize(prefs));
+		File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));
 	}
+
+	// The progress a start saved, read through the game's own SaveData.
+	public static SaveData Saved(string save) => Saved(Prefs(save));
+
+	static SaveData Saved(Dictionary<string, string[]> prefs) => SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
+
+	static Dictionary<string, string[]> Prefs(string save) =>
+		JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
 
 	// Enemies stand where EnemyManager.SpawnEnemy puts them, whatever their (seeded) types: the first 26 units ahead of the start, then one every
 	// 8 / spawn rate units (rate 0.5 before the first checkpoint; an endless run adds 1.6 per 2000 units driven, LevelData); the tank drives

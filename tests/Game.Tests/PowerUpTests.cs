@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,12 +31,6 @@ public class PowerUpTests
 
 	static string Fights(int seconds) => string.Concat(Enumerable.Repeat(Fight, seconds));
 
-	static SaveData Saved(string save)
-	{
-		var prefs = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(Path.Combine(save, "PlayerPrefs.json")));
-		return SaveData.DeserializeData(prefs["SaveData"][1], int.Parse(prefs["SaveDataVersion"][1]));
-	}
-
 	static string Looks(int times) => string.Concat(Enumerable.Repeat(Fights(4) + "press EnemyTutorialScreen.OnButton_Continue;frames 2;screen;", times));
 
 	[Fact]
@@ -47,7 +39,7 @@ public class PowerUpTests
 		string locked = LastStretch(0), unlocked = LastStretch(10000, Booster);
 		string output = Game.Run("seed 2;" + Boot + Story + Looks(4), locked);
 		Assert.DoesNotContain("powerUpNameText", output);
-		Assert.DoesNotContain(Saved(locked).PowerUpTutorial.Values, v => v != 0);
+		Assert.DoesNotContain(Game.Saved(locked).PowerUpTutorial.Values, v => v != 0);
 
 		output = Game.Run("seed 2;" + Boot + Story + Looks(14), unlocked);
 		string[] shown = output.Split("[HUDScreen]\n").Skip(1).ToArray();
@@ -55,7 +47,7 @@ public class PowerUpTests
 		var first = Regex.Matches(output, @"powerupTimers0: (0\.\d\d)").Select(m => double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 		Assert.Contains("[HUDScreen] powerUpNameText: Force Field", shown[0]);
 		Assert.True(first[0] > 0.5 && first.Min() < first[0]);
-		Assert.Contains(Saved(unlocked).PowerUpTutorial.Values, v => v == 1);
+		Assert.Contains(Game.Saved(unlocked).PowerUpTutorial.Values, v => v == 1);
 		Assert.Contains(shown, s => Regex.IsMatch(s, @"powerUpNameText: (?!Force Field)[^\n]+\n(?:[^\n]*\n)*?[^\n]*powerupTimers\d: 0\.9\d"));
 		Assert.Contains(timers.Skip(Array.IndexOf(timers, timers.Max())), n => n < timers.Max());
 		Assert.DoesNotContain("Exception", output);
