@@ -241,10 +241,10 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 		if (newestTile.transform.position.x - pos.x < 1.5 * tileSize.size.x) {
 			//Win Last Tile is not including
 			//ex. if we have 4 tiles and camera is on 3rd it is enought to leave old tile(the last one)
-			if (tilesQueue.Count > 1) {
+			if (tilesQueue.Count > 2) {
 				// Only the head is tested. When it is 50 or more behind the camera, the two oldest
-				// tiles are disabled, and the Count > 1 check ensures the second Dequeue has an
-				// element.
+				// tiles are disabled, and the Count > 2 check keeps the newest tile, which the next
+				// tile is built on.
 				if (cameraTransform.position.x - tilesQueue.Peek().transform.position.x >= MAX_DISTANCE_FROM_CAMERA){
 					GameObject go = tilesQueue.Dequeue();
 					go.SetActive(false);

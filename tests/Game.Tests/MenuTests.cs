@@ -11,11 +11,14 @@ public class MenuTests
 	const string Video = "press OptionsScreen.Show;frames 30;press OptionsScreen.ChangeContent 0;frames 30;";
 
 	[Fact]
-	public void LevelSwitchShowsLockedAndComingSoonLevelsAndWrapsAround()
+	public void LevelSwitchShowsLockedAndComingSoonLevelsAndWrapsAroundUnderARunOnGround()
 	{
-		string output = Game.Run(Boot + "press MenuScreen.OnButton_LevelNext;frames 120;screen;press MenuScreen.OnButton_LevelNext;frames 120;screen;"
-			+ "press MenuScreen.OnButton_LevelNext;frames 120;screen");
+		// The menu tank drives on between the switches (a tile chain restarted far behind the camera once lost its last tile).
+		string output = Game.Run(Boot + "press MenuScreen.OnButton_LevelNext;wait 7;screen;press MenuScreen.OnButton_LevelNext;wait 3;screen;"
+			+ "press MenuScreen.OnButton_LevelNext;wait 3;screen;" + Run.Substring(Boot.Length) + "wait 1;screen");
 		string[] shown = output.Split("[MenuScreen]\n");
+		Assert.DoesNotContain("Exception", output);
+		Assert.Matches(@"\[HUDScreen\] distanceCounter: [1-9]\n", output);
 
 		Assert.Contains("LevelNameText: Toxic Swamp", shown[1]);
 		Assert.Contains("LevelLockedParent: LOCKED - finish the Industrial Zone to unlock", shown[1]);
