@@ -21,12 +21,18 @@ namespace Example
         static T Add<T>(Action<GameObject> setup = null, params Type[] more) where T : Component =>
             Root(typeof(T).Name, setup, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
 
+        static void Field(object holder, string name, object value) =>
+            holder.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(holder, value);
+
         public static void Build()
         {
             Roots.RemoveAll(r => r == null);
             Add<GameManager>(); Add<GameDataManager>(); Add<LevelManager>(); Add<PlayerData>();
-            Add<GlobalSettings>(go => typeof(GlobalSettings).GetField("boosterPowerupsOnStart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(go.GetComponent<GlobalSettings>(), new List<PowerUpData.PowerUpType> { PowerUpData.PowerUpType.FORCE_FIELD })); Add<Console>();
+            Add<GlobalSettings>(go =>
+            {
+                Field(go.GetComponent<GlobalSettings>(), "boosterPowerupsOnStart", new List<PowerUpData.PowerUpType> { PowerUpData.PowerUpType.FORCE_FIELD });
+                Field(go.GetComponent<GlobalSettings>(), "boosterBonusHP", true);
+            }); Add<Console>();
             Add<ResourcesManager>(go => Resource(go.GetComponent<ResourcesManager>())); Add<AudioManager>(go => Audio(go.GetComponent<AudioManager>()));
             Add<EffectsManager>(go => Effects(go.GetComponent<EffectsManager>())); Add<IAPManager>(); Add<SocialManager>();
             Add<TransitionManager>(go => Each(go.GetComponent<TransitionManager>(), Fx)); Add<Achievements>();

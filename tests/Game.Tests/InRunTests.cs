@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 9, 11, 17 (and 10's unlock by earned intel): enemies, kill streaks, statistics and achievements in a story run.
+// Jobs 9, 11, 17 and 21's bonus HP: enemies, kill streaks, statistics and achievements in a story run.
 public class InRunTests
 {
 	const string Story = "seed 1;frames 300;press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;";
@@ -34,13 +34,10 @@ public class InRunTests
 	}
 
 	[Fact]
-	public void IntelEarnedInARunUnlocksForceFieldWhichTheBoosterAppliesAtTheStart()
+	public void TheBoostersBonusHitPointTakesTheFirstEnemysHit()
 	{
-		string save = Game.Veteran();
-		Game.Run(Story + Game.Fight(12) + "wait 40", save);
-
-		string output = Game.Run("frames 300;press BoostModeScreen.OnButton_ShowRewardedAd;frames 30;" + Story.Substring(Story.IndexOf("press MenuScreen")) + "wait 3;screen", save);
-		Assert.Contains("[HUDScreen] powerUpNameText: Force Field", output);
-		Assert.Contains("[HUDScreen] boosterTimerText: 14:", output);
+		// Unboosted, the tank dies on the first enemy it drives into (23 driven); the bonus HP takes that hit and it dies on the next.
+		string output = Game.Run("seed 1;frames 300;press BoostModeScreen.OnButton_ShowRewardedAd;frames 30;" + Story.Substring(Story.IndexOf("press MenuScreen")) + "wait 20;screen", Game.Veteran());
+		Assert.Contains("[SummaryScreen] distanceText: 38", output);
 	}
 }
