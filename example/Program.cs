@@ -56,7 +56,7 @@ namespace Example
                     case "frames": Engine.Frames(int.Parse(a[1])); break;
                     case "wait": Engine.Seconds(Num(a[1])); break;
                     case "press": Press(a[1], a.Length > 2 ? a[2] : null); break;
-                    case "touch": Input.AddTouch(Num(a[1]), Num(a[2]), Enum.Parse<TouchPhase>(a[3], true)); break;
+                    case "touch": Input.AddTouch(Num(a[1]) * Screen.width / Screen.currentResolution.width, Num(a[2]) * Screen.height / Screen.currentResolution.height, Enum.Parse<TouchPhase>(a[3], true)); break;   // the display's pixels in the game's resolution
                     case "key": Input.PressKey(Enum.Parse<KeyCode>(a[1], true)); break;
                     case "screen": Show(); break;
                     case "quit": Application.Quit(); break;
@@ -120,6 +120,10 @@ namespace Example
                 foreach (var c in s.GetComponentsInChildren<Slider>()) if (c.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + c.value.ToString("0.00", CultureInfo.InvariantCulture));
                 foreach (var c in s.GetComponentsInChildren<Image>()) if (c.fillAmount > 0f && c.fillAmount < 1f && c.GetComponentInParent<UIScreen>() == s) System.Console.WriteLine("[" + s.name + "] " + c.name + ": " + c.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));   // running timers
             }
+            // What the camera shows: the resolution, the post-process profile, the film effect and the far background.
+            var cam = CameraScript.Instance;
+            System.Console.WriteLine("[Camera] " + Screen.width + "x" + Screen.height + ", " + cam.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile?.name
+                + ", film effect " + (cam.FilmEffectObject.activeSelf ? "on" : "off") + ", background " + BackgroundGenerator.Instance.Layer0.material?.name);
             // Texts the screens place on the canvas itself (streak names).
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (t.GetComponentInParent<UIScreen>() == null && t.GetComponentInParent<Canvas>() != null && !string.IsNullOrEmpty(t.text)) System.Console.WriteLine("[Canvas] " + t.name + ": " + t.text);

@@ -43,6 +43,8 @@ namespace Example
                 go.transform.position = new Vector3(2f, 4f, -10f);
                 go.GetComponent<Camera>().orthographicSize = 6f;
                 go.GetComponent<CameraScript>().TransitionImageEffect = go.GetComponent<TransitionImageEffect>();
+                go.GetComponent<CameraScript>().PostProcessProfileLow = Blank<PostProcessingProfile>("PostProcessProfileLow");
+                go.GetComponent<CameraScript>().PostProcessProfileHigh = Blank<PostProcessingProfile>("PostProcessProfileHigh");
             }, typeof(Camera), typeof(PostProcessingBehaviour), typeof(TransitionImageEffect), typeof(PoisonImageEffect), typeof(ColorizationImageEffect));
             Fill.Blanks(cam.GetComponent<TransitionImageEffect>()); Fill.Blanks(cam.GetComponent<PoisonImageEffect>()); Fill.Blanks(cam.GetComponent<ColorizationImageEffect>());
 

@@ -290,6 +290,7 @@ public class CameraScript : MonoBehaviour {
                     Instance.postProcessingBehaviour.profile = Instance.PostProcessProfileHigh;
                     break;
             }
+            Instance.FilmEffectObject.SetActive(PersistentSingleton<GameManager>.Instance.settings.FilmEffect == 1);
         }
     }
     #endregion

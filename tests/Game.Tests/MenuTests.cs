@@ -129,9 +129,11 @@ public class MenuTests
 		Assert.Contains("OpenURL: market://details?id=com.example.tankgame", output);
 		string settings = File.ReadAllText(Path.Combine(save, "PlayerPrefs.json"));
 		Assert.Contains("SFXVolume\\u0022:0.4,\\u0022AmbientVolume\\u0022:0.2,", settings);
+		Assert.Contains("[Camera] 1920x1080, PostProcessProfileHigh, film effect on, background Industrial_layer0_lq", output);
 
 		output = Game.Run(Boot + Video + "screen", save);
 		Assert.Contains("[OptionsScreen] TutorialsOnOffReplacer: OFF", output);
+		Assert.Contains("[Camera] 1920x1080, PostProcessProfileHigh, film effect on, background Industrial_layer0_lq", output);
 		Assert.Contains("backgroundText: LOW\n[GenericContentScreen(Clone)] postProcessText: HIGH\n[GenericContentScreen(Clone)] filmEffectText: ON\n"
 			+ "[GenericContentScreen(Clone)] visualQualityText: HIGH", output);
 	}
