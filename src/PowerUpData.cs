@@ -48,7 +48,7 @@ public class PowerUpData
 			{
 				PowerUpData = this,
 				Type = type,
-				Level = levelData.Count,
+				Level = levelData.Count + 1,
 				RequiredIntel = int.Parse(row[column]),
 				TankTier = int.Parse(row[column + 1]),
 				IconName = row[column + 2],

@@ -1,5 +1,5 @@
 /*
- * One level of a power-up: what unlocks it (intel), the tank tier it belongs to, its icon
+ * One level of a power-up (Level counts from 1): what unlocks it (intel), the tank tier it belongs to, its icon
  * (a key of ResourcesManager.powerUpsSprites), its description and its values.
  */
 public class PowerUpLevelData

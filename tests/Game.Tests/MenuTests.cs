@@ -58,6 +58,7 @@ public class MenuTests
 			+ "[TankProgressScreen] LevelNameLabel: 级别 2\n[TankProgressScreen] StatusLockedParent: Locked", output);
 		string[] shown = output.Split("[TankProgressScreen]\n");
 		Assert.Contains("VersionText: 2.0\n[tankProgressPage(Clone)] ProgressText: 0/7\n[tankProgressPage(Clone)] NameText: Balloons", shown[2]);
+		Assert.Contains("[tankProgressPage(Clone)] NameText: Force Field 2\n", shown[2]);
 		Assert.Contains("VersionText: 4.0", shown[3]);
 		Assert.Contains("VersionText: 1.0", shown[4]);
 	}
