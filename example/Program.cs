@@ -72,7 +72,7 @@ namespace Example
 
         static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        // What a UI button does: the public method on a component of that type, an active one first.
+        // What a UI button does: the public method of a component of that type on a screen or canvas, an active one first.
         static void Press(string target, string arg)
         {
             int dot = target.LastIndexOf('.');
@@ -81,14 +81,13 @@ namespace Example
             string name = target.Substring(dot + 1);
             MethodInfo method = null;
             object[] args = null;
-            foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == name && m.GetParameters().Length == (arg == null ? 0 : 1)))
+            foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == name && m.GetParameters().Length == (arg == null ? 0 : 1)))
                 try { args = arg == null ? new object[0] : new[] { Arg(m.GetParameters()[0].ParameterType, arg) }; method = m; break; }
                 catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException) { }
             if (method == null) { System.Console.WriteLine("error: no method " + target + (arg == null ? "()" : "(" + arg + ")")); return; }
-            var inChildren = typeof(GameObject).GetMethod("GetComponentInChildren", new[] { typeof(bool) }).MakeGenericMethod(type);
-            var target0 = method.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type)
-                ?? Scene.Roots.Where(r => r != null).Select(r => inChildren.Invoke(r, new object[] { true }) as Component).FirstOrDefault(c => c != null);
-            if (!method.IsStatic && target0 == null) { System.Console.WriteLine("error: no " + type.Name + " in the scene"); return; }
+            var target0 = UnityEngine.Object.FindObjectsOfType<Component>().Concat(Scene.Roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<Component>(true)))
+                .FirstOrDefault(c => type.IsInstanceOfType(c) && c.GetComponentsInParent<Canvas>(true).Length > 0);
+            if (target0 == null) { System.Console.WriteLine("error: no " + type.Name + " on a screen"); return; }
             try { method.Invoke(target0, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }

@@ -32,7 +32,7 @@ namespace Example
             {
                 Field(go.GetComponent<GlobalSettings>(), "boosterPowerupsOnStart", new List<PowerUpData.PowerUpType> { PowerUpData.PowerUpType.FORCE_FIELD });
                 Field(go.GetComponent<GlobalSettings>(), "boosterBonusHP", true);
-            }); Add<Console>();
+            }); Add<Console>(null, typeof(Canvas));   // the debug console: its own canvas, kept across scene loads
             Add<ResourcesManager>(go => Resource(go.GetComponent<ResourcesManager>())); Add<AudioManager>(go => Audio(go.GetComponent<AudioManager>()));
             Add<EffectsManager>(go => Effects(go.GetComponent<EffectsManager>())); Add<IAPManager>(); Add<SocialManager>();
             Add<TransitionManager>(go => Each(go.GetComponent<TransitionManager>(), Fx)); Add<Achievements>();

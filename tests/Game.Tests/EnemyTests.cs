@@ -40,7 +40,7 @@ public class EnemyTests
 
 	static string NewRun()
 	{
-		string output = InProcess.Run("press GameManager.BackToMenu", "frames 60", "press MenuScreen.OnButton_Play", "frames 60");
+		string output = InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60", "press MenuScreen.OnButton_Play", "frames 60");
 		UnityEngine.Object.FindObjectOfType<EnemyManager>().enabled = false;
 		return output + InProcess.Run("press TutorialScreen.OnButton_Play", "wait 2");
 	}
@@ -78,7 +78,7 @@ public class EnemyTests
 		{
 			foreach (var t in seen.Keys) PlayerData.SeenEnemyTypes[t] = seen[t];
 			saved.CurrentLevelCheckpointIndex = checkpoint;
-			InProcess.Run("press GameManager.BackToMenu", "frames 60");
+			InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
 		}
 	}
 

@@ -9,7 +9,7 @@ using Xunit;
 [Collection("InProcess")]
 public class ObjectsInProcessTests
 {
-	static readonly string[] Story = { "press GameManager.BackToMenu", "frames 60", "press MenuScreen.OnButton_Play", "frames 60" };
+	static readonly string[] Story = { "press PauseScreen.OnButton_Quit", "frames 60", "press MenuScreen.OnButton_Play", "frames 60" };
 
 	// A story run from the level's start with no enemies, so that nothing stops the tank.
 	static PlayerTank StartRun()
@@ -42,7 +42,7 @@ public class ObjectsInProcessTests
 		}
 		Assert.True(player.transform.position.x - start > 150 && !ground.startingTile.activeSelf);
 		PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex = checkpoint;
-		InProcess.Run("press GameManager.BackToMenu", "frames 60");
+		InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
 	}
 
 	static TankRider Rider() => Assert.Single(GameManager.Instance.Player.riderParentRigidbody.GetComponentsInChildren<TankRider>());
@@ -59,8 +59,9 @@ public class ObjectsInProcessTests
 		var rider = Rider();
 		Assert.Equal(TankRider.Type.PANDA, rider.riderType);
 		Assert.Equal(GameManager.Instance.Player.riderParentRigidbody, rider.mainRigidbody.GetComponent<FixedJoint2D>().connectedBody);
-		InProcess.Run("press CustomizationScreen.Hide", "frames 30", "press GameManager.BackToMenu", "frames 60");
+		InProcess.Run("press CustomizationScreen.Hide", "frames 30", "press PauseScreen.OnButton_Quit", "frames 60");
 		Assert.Equal(TankRider.Type.PANDA, Rider().riderType);
+		Assert.Equal(TankRider.Type.PANDA, Game.Saved(Application.persistentDataPath).TankRiderType);
 
 		Select("DEFAULT");
 		Assert.Equal(TankRider.Type.DEFAULT, Rider().riderType);
@@ -79,6 +80,6 @@ public class ObjectsInProcessTests
 		Assert.Equal(0.3f, engine.volume, 3);
 		Assert.Equal(10, effects.Length);
 		Assert.All(effects, s => Assert.Equal(0.4f, s.volume, 3));
-		InProcess.Run("press OptionsScreen.OnSlider_EffectsVolume 100", "press OptionsScreen.OnSlider_AmbientVolume 100", "press GameManager.BackToMenu", "frames 60");
+		InProcess.Run("press OptionsScreen.OnSlider_EffectsVolume 100", "press OptionsScreen.OnSlider_AmbientVolume 100", "press PauseScreen.OnButton_Quit", "frames 60");
 	}
 }

@@ -102,7 +102,7 @@ public class PowerUpInProcessTests
 		var saved = PersistentSingleton<PlayerData>.Instance;
 		int checkpoint = saved.CurrentLevelCheckpointIndex;
 		saved.CurrentLevelCheckpointIndex = 0;
-		string output = InProcess.Run("press GameManager.BackToMenu", "frames 60", "press MenuScreen.OnButton_Play", "frames 60");
+		string output = InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60", "press MenuScreen.OnButton_Play", "frames 60");
 		UnityEngine.Object.FindObjectOfType<EnemyManager>().enabled = false;
 		output += InProcess.Run("press TutorialScreen.OnButton_Play", "frames 2");
 		var manager = PowerUpsManager.Instance;
@@ -124,6 +124,6 @@ public class PowerUpInProcessTests
 		}
 		Assert.DoesNotContain("Exception", output);
 		saved.CurrentLevelCheckpointIndex = checkpoint;
-		InProcess.Run("press GameManager.BackToMenu", "frames 60");
+		InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
 	}
 }

@@ -41,6 +41,7 @@ public class RunTests
 		Assert.Contains("[SummaryScreen] intelCollectedText: +1", output);
 		Assert.Contains("[SummaryScreen] distanceText: 38", output);
 		Assert.Contains("[AchievementsScreen] achievementProgressText: 1/500", output);
+		Assert.Contains("[MenuScreen] LevelScoreText: 38", output);   // closed, the summary goes back to the menu
 	}
 
 	[Fact]
@@ -87,14 +88,11 @@ public class RunTests
 	}
 
 	[Fact]
-	public void RestartStartsTheSameModeAgainAndCloseOrPauseQuitGoBackToTheMenu()
+	public void RestartStartsTheSameModeAgainAndPauseQuitGoesBackToTheMenu()
 	{
 		string restart = Game.Run(ShotThenDeath + "wait 3;press OverlaySubScreen.OnButton_Restart;frames 120;screen");
 		Assert.Contains("Level loaded!", restart);
 		Assert.Contains("[HUDScreen] distanceCounter: ", restart.Substring(restart.IndexOf("Level loaded!")));
-
-		string close = Game.Run(ShotThenDeath + "wait 3;press BaseScreen.OnButton_Close;frames 120;screen");
-		Assert.Contains("[MenuScreen] LevelScoreText: 38", close);
 
 		string quit = Game.Run(Story + "wait 1;press HUDScreen.OnButton_Pause;frames 30;press PauseScreen.OnButton_Quit;frames 120;screen");
 		Assert.Contains("[MenuScreen] LevelScoreText: ", quit);

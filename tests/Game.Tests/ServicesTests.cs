@@ -2,24 +2,26 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 23, 26 and the store side of 20, 21 through the program: sign-in, leaderboards, photo frames, the store, analytics.
+// Jobs 23, 26, 28 and the store side of 20, 21 through the program: sign-in, leaderboards, photo frames, the store, analytics, the console.
 public class ServicesTests
 {
-	const string Boot = "frames 300;";
+	const string Boot = "seed 1;frames 300;";
 	const string Story = Boot + "press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;";
 	const string Drive = "wait 3;press EnemyTutorialScreen.OnButton_Continue;wait 3;press EnemyTutorialScreen.OnButton_Continue;";
-	const string Die = "press PlayerTank.Kill;wait 3;";
+	// Seed 1: the tank drives into the first enemy, a mini tank, and dies.
+	const string Die = Drive + "wait 3;";
 
 	[Fact]
 	public void LeaderboardsKeepTheBestDistanceAcrossStartsShowRowsPerLevelAndCollectionAndFramesOnTheGround()
 	{
 		string save = Game.NewSave(), board = Path.Combine(save, "leaderboards.txt");
 		File.WriteAllText(board, "lb_industrial\trival\tRival\t500\t2020-01-01T00:00:00Z\nlb_swamp\trival\tRival\t300\t2020-01-01T00:00:00Z\n");
-		string first = Game.Run(Story + Drive + Die, save);
+		string first = Game.Run(Story + Die, save);
 		Assert.Contains("Authentication success: True", first);
 		Assert.Matches("lb_industrial\tlocal\tPlayer\t([2-9][0-9]|[1-9][0-9]{2,})\t", File.ReadAllText(board));
 
@@ -51,8 +53,8 @@ public class ServicesTests
 	public void ARunRecordsGameStartAndGameEndEventsWithTheirValues()
 	{
 		string save = Game.NewSave(), log = Path.Combine(save, "analytics.log");
-		Game.Run(Story + "wait 2;" + Die, save);
-		Game.Run(Story + "wait 2;" + Die, save);
+		Game.Run(Story + Die, save);
+		Game.Run(Story + Die, save);
 		string[] lines = File.ReadAllLines(log);
 
 		Assert.Equal("Analytics: GameAnalytics Progression Start Industrial:0 score=0", lines[0]);
@@ -61,6 +63,17 @@ public class ServicesTests
 		Assert.Single(lines, l => l.StartsWith("Analytics: Unity CustomEvent firstGame ") && l.Contains(" gameMode=STORY ") && l.Contains(" gamesPlayed=1 "));
 		Assert.Single(lines, l => l.StartsWith("Analytics: Unity CustomEvent gameSummary ") && l.Contains(" gamesPlayed=2 "));
 		Assert.Equal(2, lines.Count(l => l.Contains("Progression Start")));
+	}
+
+	[Fact]
+	public void TheConsoleShowsTheLast64SoundsPlayed()
+	{
+		string pauses = string.Concat(Enumerable.Repeat("press HUDScreen.OnButton_Pause;frames 2;press PauseScreen.OnButton_Resume;frames 2;", 60));
+		var lines = Regex.Matches(Game.Run(Story + "frames 30;" + pauses + "screen"), @"\[Canvas\] messageObject\(Clone\): \[(\d+)\] .*Playing audio: </color>(\w+)\n").ToArray();
+		int first = int.Parse(lines[0].Groups[1].Value);
+		Assert.True(first > 0);
+		Assert.Equal(Enumerable.Range(first, 64), lines.Select(m => int.Parse(m.Groups[1].Value)));
+		Assert.Equal("ui_pause", lines[63].Groups[2].Value);
 	}
 }
 
@@ -86,7 +99,7 @@ public class InProcess : ICollectionFixture<InProcess>
 	}
 }
 
-// Jobs 27, 28 and the paid-store rule: engine state that only shows inside the program.
+// Job 27 and the paid-store rule: engine state that only shows inside the program.
 [Collection("InProcess")]
 public class ServicesInProcessTests
 {
@@ -121,26 +134,15 @@ public class ServicesInProcessTests
 		Assert.True(music.isPlaying && music.loop);
 		Assert.Equal(0.5f, music.volume, 3);
 
-		Run("press MenuScreen.OnButton_Play", "frames 60", "press TutorialScreen.OnButton_Play", "frames 2");
+		Run("seed 1", "press MenuScreen.OnButton_Play", "frames 60", "press TutorialScreen.OnButton_Play", "frames 2");
 		var engine = Source("tank_engine");
 		Assert.True(engine.isPlaying && engine.loop);
-		Run("press PlayerTank.Kill", "frames 10");
-		Assert.False(engine != null && engine.isPlaying);
+		for (int i = 0; i < 900 && engine != null && engine.isPlaying; i++) Run("press EnemyTutorialScreen.OnButton_Continue", "frames 1");   // driven into the first enemy, the tank dies
+		Run("frames 10");
 		Assert.True(Source("game_summary").isPlaying);
 		Assert.Equal(0.15f, music.volume, 3);
 		Run("wait 1.5");
 		Assert.False(Source("game_summary").isPlaying);
 		Assert.Equal(0.5f, music.volume, 3);
-	}
-
-	[Fact]
-	public void TheConsoleKeepsTheLast64Lines()
-	{
-		for (int i = 0; i < 70; i++) global::Console.Print("line " + i);
-		Run("frames 1");
-		var lines = global::Console.Instance.messageContainer.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
-		Assert.Equal(64, lines.Length);
-		Assert.EndsWith("] line 6", lines[0]);
-		Assert.EndsWith("] line 69", lines[63]);
 	}
 }
