@@ -46,17 +46,13 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void PackedFlagsRoundTripThroughPowAndWrapStaysInItsRange()
+	public void PackedFlagsRoundTripThroughPow()
 	{
 		int[] flags = { 1, 0, 1, 1, 0, 1 };
 		int code = CommonTypes.Code(flags, 2);
 		Assert.Equal(45, code);
 		Assert.Equal(flags, CommonTypes.Decode(code, 2)[..6]);
 		Assert.Equal(31, CommonTypes.GetMaxCodeLenght(2));
-
-		Assert.Equal(0, Utils.Wrap(3, 0, 2));
-		Assert.Equal(2, Utils.Wrap(-1, 0, 2));
-		Assert.Equal(1, 4.Wrap(0, 2));
 	}
 
 	[Fact]

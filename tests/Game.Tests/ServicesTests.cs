@@ -45,7 +45,7 @@ public class ServicesTests
 	{
 		string output = Game.Run(Boot + "press MenuScreen.OnButton_ShowBoostModeScreen;frames 60;screen;press BoostModeScreen.OnButton_RestorePurchases;frames 60;screen");
 
-		Assert.Contains("[BoostModeScreen] PriceTextReplacer: 0.01 USD", output);
+		Assert.Matches(@"\[BoostModeScreen\] PriceTextReplacer: [0-9.]+ [A-Z]{3}\n", output);   // the store's price and currency, not the unavailable entry
 		Assert.Contains("[ProcessingScreen] HeaderReplacer: Error\n[ProcessingScreen] FooterReplacer: Something went wrong. Please try again later.", output);
 	}
 
