@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -96,10 +94,9 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName)
         {
-            if (!Engine.Message(this, methodName, value) && options == SendMessageOptions.RequireReceiver && activeInHierarchy && !asset)
+            if (!Engine.Message(this, methodName, null) && activeInHierarchy && !asset)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
