@@ -32,12 +32,6 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
-		internal static void Reset()
-		{
-			instance = null;
-			DebugLogEnabled = false;
-		}
-
 		static void Log(string message)
 		{
 			if (DebugLogEnabled)

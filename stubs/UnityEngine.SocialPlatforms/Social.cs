@@ -14,13 +14,6 @@ namespace UnityEngine
 			set { active = value; }
 		}
 
-		// Host: a fresh start (Engine.Reset) forgets the active platform and the Play Games sign-in.
-		internal static void Reset()
-		{
-			active = null;
-			GooglePlayGames.PlayGamesPlatform.Reset();
-		}
-
 		public static ILocalUser localUser { get { return Active.localUser; } }
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
 		public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) { Active.LoadUsers(userIDs, callback); }

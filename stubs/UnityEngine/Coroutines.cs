@@ -147,11 +147,5 @@ namespace UnityEngine
                 else Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }
-
-        internal static void Reset()
-        {
-            all.Clear();
-            invokes.Clear();
-        }
     }
 }

@@ -10,10 +10,7 @@
 //   Engine.Boot(string sceneName)                                 load the first scene now; sceneLoaded is raised in the first frame.
 //   Engine.Frames(int n)   Engine.Seconds(float s)                run frames of 1/60 s (stop early once quitting).
 //   Engine.Quitting                                               true once Application.Quit (or the Android bridge's exit) was called.
-//   Engine.Pause(bool paused)   Engine.Focus(bool focused)        send OnApplicationPause / OnApplicationFocus.
-//   Engine.Reset()                                                forget every object, clock, input, cache and handler (a fresh start).
-//   Input.AddTouch(x, y, TouchPhase, fingerId = 0), Input.SetKey(KeyCode, bool down), Input.PressKey(KeyCode),
-//   Input.SetMouse(int button, bool down, Vector3 position), Input.SetAxis(string name, float value): seen from the next frame.
+//   Input.AddTouch(x, y, TouchPhase, fingerId = 0), Input.SetKey(KeyCode, bool down), Input.PressKey(KeyCode): seen from the next frame.
 //
 // A scene builder runs like a scene load: Awake/OnEnable of its objects wait until it returns, so it can fill fields first.
 // One frame: input; sceneLoaded (after a load); Start of new components; fixed steps as the clock demands (FixedUpdate,
@@ -43,22 +40,6 @@ namespace UnityEngine
         {
             assetDepth++;
             try { return build(); } finally { assetDepth--; }
-        }
-        public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused, c => c.awake && c.gameObject.activeInHierarchy);
-        public static void Focus(bool focused) => Broadcast("OnApplicationFocus", focused, c => c.awake && c.gameObject.activeInHierarchy);
-
-        public static void Reset()
-        {
-            foreach (var go in objects)
-            {
-                go.destroyed = true;
-                foreach (var c in go.components) c.destroyed = true;
-            }
-            objects.Clear(); starts.Clear(); doomed.Clear();
-            Routines.Reset();
-            Quitting = quitPending = inFrame = false;
-            assetDepth = loading = 0;
-            Time.Reset(); Input.Reset(); SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset();
         }
 
         static void Frame()

@@ -56,14 +56,6 @@ namespace UnityEngine
             if (down ? keys.Add(key) : keys.Remove(key)) (down ? keysDown : keysUp).Add(key);
         });
         public static void PressKey(KeyCode key) { SetKey(key, true); SetKey(key, false); }
-        public static void SetMouse(int button, bool down, Vector3 position) => Queue("mouse" + button, () => { mousePosition = position; Mouse(button, down); });
-        public static void SetAxis(string name, float value) => Queue("axis" + name, () =>
-        {
-            float old = GetAxis(name);
-            axes[name] = value;
-            if (old <= 0f && value > 0f) buttonsDown.Add(name);
-            else if (old > 0f && value <= 0f) buttonsUp.Add(name);
-        });
 
         static void Mouse(int button, bool down)
         {
@@ -89,14 +81,6 @@ namespace UnityEngine
             queue.RemoveAll(e => e.frame <= Time.frameCount);
             foreach (var f in held)
                 if (!frameTouches.Exists(t => t.fingerId == f.Key)) frameTouches.Add(new Touch { fingerId = f.Key, position = f.Value, phase = TouchPhase.Stationary });
-        }
-
-        internal static void Reset()
-        {
-            queue.Clear(); lastFrame.Clear(); keys.Clear(); axes.Clear(); fingers.Clear();
-            Array.Clear(mouse);
-            mousePosition = Vector3.zero;
-            NextFrame();
         }
     }
 }

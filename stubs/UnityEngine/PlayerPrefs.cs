@@ -32,7 +32,5 @@ namespace UnityEngine
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteAll() => Prefs.Clear();
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
-
-        internal static void Reset() => prefs = null;
     }
 }

@@ -92,11 +92,5 @@ namespace UnityEngine
                 }
             return files;
         }
-
-        internal static void Reset()
-        {
-            cache.Clear();
-            files = null;
-        }
     }
 }

@@ -76,14 +76,5 @@ namespace UnityEngine.SceneManagement
             foreach (Action<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
                 try { h(active, LoadSceneMode.Single); } catch (Exception e) { Debug.LogException(e); }
         }
-
-        internal static void Reset()
-        {
-            active = default;
-            pending = null;
-            pendingOp = null;
-            raise = false;
-            sceneLoaded = null;
-        }
     }
 }

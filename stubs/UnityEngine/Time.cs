@@ -32,14 +32,5 @@ namespace UnityEngine
             fixedNow += fixedStep;
             return true;
         }
-
-        internal static void Reset()
-        {
-            now = fixedNow = unscaled = 0;
-            scale = 1f;
-            fixedStep = 0.02f;
-            inFixed = false;
-            frameCount = 0;
-        }
     }
 }
