@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine scheduler, its yield instructions, AsyncOperation and Invoke timers.
+// Stand-in for Unity's coroutine scheduler, its yield instructions and AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float due;
@@ -50,12 +49,10 @@ namespace UnityEngine
 
     internal static class Routines
     {
-        internal sealed class Inv { internal MonoBehaviour owner; internal string method; internal float due, rate; }
         static readonly List<Coroutine> all = new List<Coroutine>();
-        internal static readonly List<Inv> invokes = new List<Inv>();
         static int stamps;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!owner.gameObject.activeInHierarchy || owner.gameObject.asset)
@@ -63,7 +60,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, method = method };
+            var c = new Coroutine { owner = owner, root = routine };
             c.stack.Push(routine);
             all.Add(c);
             Step(c);
@@ -129,22 +126,6 @@ namespace UnityEngine
                 case Coroutine co: return co.done;
                 case AsyncOperation op: return op.isDone;
                 default: return true;
-            }
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
-            => invokes.Add(new Inv { owner = owner, method = method, due = Time.time + time, rate = rate });
-
-        internal static void RunInvokes()
-        {
-            foreach (var i in invokes.ToArray())
-            {
-                if (i.owner == null) { invokes.Remove(i); continue; }
-                if (Time.time < i.due || !invokes.Contains(i)) continue;
-                if (i.rate > 0f) i.due += i.rate; else invokes.Remove(i);
-                var m = Reflect.Method(i.owner.GetType(), i.method, null);
-                if (m != null) Reflect.Invoke(i.owner, m, null);
-                else Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }
     }

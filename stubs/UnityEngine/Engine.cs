@@ -15,7 +15,7 @@
 // A scene builder runs like a scene load: Awake/OnEnable of its objects wait until it returns, so it can fill fields first.
 // One frame: input; sceneLoaded (after a load); Start of new components; fixed steps as the clock demands (FixedUpdate,
 // Physics2D.Simulate, WaitForFixedUpdate coroutines); Start again; Update; coroutines (null, WaitForSeconds, ...);
-// Invoke timers; LateUpdate; WaitForEndOfFrame coroutines; due Destroy calls; a requested scene load; quitting.
+// LateUpdate; WaitForEndOfFrame coroutines; due Destroy calls; a requested scene load; quitting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,7 +63,6 @@ namespace UnityEngine
             RunStarts();
             Broadcast("Update", null, Updating);
             Routines.Resume(Pass.Update);
-            Routines.RunInvokes();
             Broadcast("LateUpdate", null, Updating);
             Routines.Resume(Pass.EndOfFrame);
             DestroyDue();
@@ -93,7 +92,7 @@ namespace UnityEngine
 
         static void Run(Component c, Reflect.Handler h, object arg)
         {
-            if (Reflect.Invoke(c, h, arg) is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Routines.Start(mb, routine, null);
+            if (Reflect.Invoke(c, h, arg) is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Routines.Start(mb, routine);
         }
         static void Call(Component c, string message)
         {
@@ -207,7 +206,6 @@ namespace UnityEngine
                 Disable(c);
                 if (c.awake) Call(c, "OnDestroy");
                 Routines.Stop(r => ReferenceEquals(r.owner, c));
-                Routines.invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
