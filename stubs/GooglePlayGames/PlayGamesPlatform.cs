@@ -66,7 +66,7 @@ namespace GooglePlayGames
 		{
 			if (!user.authenticated)
 			{
-				callback(new LeaderboardScoreData(leaderboardId, ResponseStatus.NotAuthorized, new IScore[0], null, 0));
+				callback(new LeaderboardScoreData(ResponseStatus.NotAuthorized, new IScore[0], null, 0));
 				return;
 			}
 			DateTime since = timeSpan == LeaderboardTimeSpan.Daily ? DateTime.Now.AddDays(-1) : timeSpan == LeaderboardTimeSpan.Weekly ? DateTime.Now.AddDays(-7) : DateTime.MinValue;
@@ -78,7 +78,7 @@ namespace GooglePlayGames
 			int mine = all.FindIndex(s => s.userID == user.id);
 			int first = start == LeaderboardStart.PlayerCentered && mine >= 0 ? Math.Max(0, Math.Min(mine - rowCount / 2, all.Count - rowCount)) : 0;
 			IScore own = mine >= 0 ? all[mine] : new Score { leaderboardID = leaderboardId, userID = user.id, userName = user.userName };
-			callback(new LeaderboardScoreData(leaderboardId, ResponseStatus.Success, all.Skip(first).Take(rowCount).ToArray(), own, (ulong)all.Count));
+			callback(new LeaderboardScoreData(ResponseStatus.Success, all.Skip(first).Take(rowCount).ToArray(), own, (ulong)all.Count));
 		}
 	}
 
@@ -108,16 +108,15 @@ namespace GooglePlayGames.BasicApi
 
 	public class LeaderboardScoreData
 	{
-		public string Id { get; }
 		public ResponseStatus Status { get; }
 		public bool Valid { get { return Status == ResponseStatus.Success; } }
 		public IScore[] Scores { get; }
 		public IScore PlayerScore { get; }
 		public ulong ApproximateCount { get; }
 
-		internal LeaderboardScoreData(string id, ResponseStatus status, IScore[] scores, IScore playerScore, ulong count)
+		internal LeaderboardScoreData(ResponseStatus status, IScore[] scores, IScore playerScore, ulong count)
 		{
-			Id = id; Status = status; Scores = scores; PlayerScore = playerScore; ApproximateCount = count;
+			Status = status; Scores = scores; PlayerScore = playerScore; ApproximateCount = count;
 		}
 	}
 }
