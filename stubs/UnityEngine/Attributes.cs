@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's script attributes and UnityEngine.Serialization (serialization and inspector hints; RequireComponent is honoured by AddComponent).
+// Stand-in for UnityEngine's script attributes (serialization and inspector hints; RequireComponent is honoured by AddComponent) and the UnityEngine.Serialization namespace, which a using names.
 using System;
 
 namespace UnityEngine
@@ -33,7 +33,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
@@ -46,8 +46,4 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
 }

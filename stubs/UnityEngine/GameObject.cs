@@ -48,8 +48,7 @@ namespace UnityEngine
                 return transform;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
+                if (r.m_Type0 != null && !r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Reflect.New(type);
             Attach(c);
             Engine.Added(c);
