@@ -15,7 +15,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         sealed class StateDef { public float length; public bool loop; public (float time, string function)[] events; }
-        sealed class Run { public string state; public float time, fired; public int loops; public HashSet<string> triggers = new HashSet<string>(); }
+        sealed class Run { public string state; public float time, fired; public HashSet<string> triggers = new HashSet<string>(); }
 
         static readonly Dictionary<string, StateDef> states = new Dictionary<string, StateDef>();
         static readonly List<(string from, string trigger, string to)> transitions = new List<(string, string, string)>();
@@ -60,11 +60,10 @@ namespace UnityEngine
             var r = R;
             if (r.state == null) return default;
             states.TryGetValue(r.state, out var d);
-            float len = d?.length ?? 0f;
-            return new AnimatorStateInfo(r.state, len, d != null && d.loop, len > 0f ? r.loops + r.time / len : 1f);
+            return new AnimatorStateInfo(r.state, d != null && d.loop);
         }
 
-        static void Enter(Run r, string state) { r.state = state; r.time = 0f; r.fired = -1f; r.loops = 0; }
+        static void Enter(Run r, string state) { r.state = state; r.time = 0f; r.fired = -1f; }
 
         void OnEnable()
         {
@@ -99,7 +98,6 @@ namespace UnityEngine
                 if (!d.loop || d.length <= 0f) return;
                 end -= d.length;
                 r.time = r.fired = 0f;
-                r.loops++;
             }
         }
     }
@@ -107,12 +105,10 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly string name;
-        public float length { get; }
         public bool loop { get; }
-        public float normalizedTime { get; }
-        internal AnimatorStateInfo(string name, float length, bool loop, float normalizedTime)
+        internal AnimatorStateInfo(string name, bool loop)
         {
-            this.name = name; this.length = length; this.loop = loop; this.normalizedTime = normalizedTime;
+            this.name = name; this.loop = loop;
         }
         public bool IsName(string name) => name != null && (name == this.name || name == "Base Layer." + this.name);
     }

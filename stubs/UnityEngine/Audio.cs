@@ -23,7 +23,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float spatialBlend { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity player itself: the frame loop, object lifecycle messages and the host API.
 //
 // Host API (for example/ and tests/):
-//   SceneManager.RegisterBuilder(string sceneName, Action build)  a scene: build makes its objects (build index = order).
+//   SceneManager.RegisterBuilder(string sceneName, Action build)  a scene: build makes its objects.
 //   Resources.Register(string path, Func<Object> build)          an asset at a Resources path, built once on first load.
 //   Resources.Folder                                              folder of Resources files (default Resources/ beside the assembly).
 //   Application.persistentDataPath = folder                       PlayerPrefs and services files (env GAME_DATA_PATH overrides).

@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
         int mask;
-        public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int v) => new LayerMask { mask = v };
         public static void Register(string name, int layer) { layers[name] = layer; }
         public static int NameToLayer(string name) => name != null && layers.TryGetValue(name, out int l) ? l : -1;

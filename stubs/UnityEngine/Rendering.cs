@@ -38,7 +38,6 @@ namespace UnityEngine
             points[index] = position;
         }
         public void SetPositions(Vector3[] positions) { for (int i = 0; i < positions.Length && i < points.Length; i++) points[i] = positions[i]; }
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class TrailRenderer : Renderer

@@ -10,7 +10,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {
@@ -35,11 +35,6 @@ namespace UnityEngine.SceneManagement
             if (builders.FindIndex(b => b.name == sceneName) < 0)
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
             else pending = sceneName;
-        }
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= builders.Count) Debug.LogError("Cannot load scene: Invalid scene index " + sceneBuildIndex);
-            else pending = builders[sceneBuildIndex].name;
         }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

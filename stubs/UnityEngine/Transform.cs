@@ -25,10 +25,8 @@ namespace UnityEngine
             get => m_parent is null ? lr : m_parent.rotation * lr;
             set => lr = m_parent is null ? value : Inverse(m_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent is null ? ls : Mul(m_parent.lossyScale, ls);
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
@@ -41,7 +39,6 @@ namespace UnityEngine
             Vector3 q = m_parent is null ? p : m_parent.InverseTransformPoint(p), v = Inverse(lr) * (q - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public void Translate(Vector3 translation) => position += rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
