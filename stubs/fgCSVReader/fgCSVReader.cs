@@ -1,11 +1,14 @@
-// Stand-in for the fgCSVReader library: reads CSV text (commas, quoted fields with commas, doubled quotes, newlines in quotes, CRLF/LF) line by line.
+// Stand-in for the fgCSVReader library: hands the parsing to CsvHelper (commas, quoted fields with commas, doubled quotes,
+// newlines in quotes, a leading BOM, CRLF/LF) and calls back once per record, counting from 0; a blank line is a record of one empty field.
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
+using CsvHelper;
 
 public class fgCSVReader
 {
 	public delegate void ReadLineDelegate(int line_index, List<string> line, Dictionary<string, string[]> dictionary);
+
+	static readonly CsvReaderOptions Options = new CsvReaderOptions { Separator = ',', HasHeader = false, SkipEmptyLines = false };
 
 	public static void LoadFromFile(string file_name, ReadLineDelegate line_reader, Dictionary<string, string[]> dictionary)
 	{
@@ -14,53 +17,11 @@ public class fgCSVReader
 
 	public static void LoadFromString(string file_contents, ReadLineDelegate line_reader, Dictionary<string, string[]> dictionary)
 	{
-		string s = file_contents ?? "";
-		if (s.Length > 0 && s[0] == '\uFEFF')
-			s = s.Substring(1);
-		var line = new List<string>();
-		var field = new StringBuilder();
-		int index = 0, i = 0;
-		bool quoted = false, any = false;
-		while (i < s.Length)
+		using (var csv = CsvReader.Create(new StringReader(file_contents ?? ""), Options))
 		{
-			char c = s[i++];
-			any = true;
-			if (quoted)
-			{
-				if (c != '"')
-					field.Append(c);
-				else if (i < s.Length && s[i] == '"')
-				{
-					field.Append('"');
-					i++;
-				}
-				else
-					quoted = false;
-			}
-			else if (c == '"')
-				quoted = true;
-			else if (c == ',')
-			{
-				line.Add(field.ToString());
-				field.Clear();
-			}
-			else if (c == '\r' || c == '\n')
-			{
-				if (c == '\r' && i < s.Length && s[i] == '\n')
-					i++;
-				line.Add(field.ToString());
-				field.Clear();
-				line_reader(index++, line, dictionary);
-				line = new List<string>();
-				any = false;
-			}
-			else
-				field.Append(c);
-		}
-		if (any)
-		{
-			line.Add(field.ToString());
-			line_reader(index, line, dictionary);
+			int index = 0;
+			while (csv.Read())
+				line_reader(index++, new List<string>(csv.Current.ToArray()), dictionary);
 		}
 	}
 }
