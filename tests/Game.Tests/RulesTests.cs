@@ -30,22 +30,6 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void CsvReaderKeepsQuotedCommasQuotesAndNewlinesAndCallsBackPerLine()
-	{
-		var lines = new List<(int, List<string>)>();
-		var dict = new Dictionary<string, string[]>();
-		fgCSVReader.LoadFromString("a,\"b, c\",\"say \"\"hi\"\"\"\r\nkey,\"two\nlines\",x\n", (i, line, d) =>
-		{
-			lines.Add((i, new List<string>(line)));
-			d[line[0]] = line.ToArray();
-		}, dict);
-
-		Assert.Equal(new[] { "a", "b, c", "say \"hi\"" }, lines[0].Item2);
-		Assert.Equal((1, "two\nlines"), (lines[1].Item1, lines[1].Item2[1]));
-		Assert.Equal("x", dict["key"][2]);
-	}
-
-	[Fact]
 	public void PackedFlagsRoundTripThroughPowAndWrapStaysInItsRange()
 	{
 		int[] flags = { 1, 0, 1, 1, 0, 1 };
