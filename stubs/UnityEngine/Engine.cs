@@ -1,7 +1,7 @@
 // Stand-in for the Unity player itself: the frame loop, object lifecycle messages and the host API.
 //
 // Host API (for example/ and tests/):
-//   SceneManager.RegisterBuilder(string sceneName, Action build)  a scene: build makes its objects (build index = order).
+//   SceneManager.RegisterBuilder(string sceneName, Action build)  a scene: build makes its objects.
 //   Resources.Register(string path, Func<Object> build)          an asset at a Resources path, built once on first load.
 //   Resources.Folder                                              folder of Resources files (default Resources/ beside the assembly).
 //   Application.persistentDataPath = folder                       PlayerPrefs and services files (env GAME_DATA_PATH overrides).
@@ -10,15 +10,12 @@
 //   Engine.Boot(string sceneName)                                 load the first scene now; sceneLoaded is raised in the first frame.
 //   Engine.Frames(int n)   Engine.Seconds(float s)                run frames of 1/60 s (stop early once quitting).
 //   Engine.Quitting                                               true once Application.Quit (or the Android bridge's exit) was called.
-//   Engine.Pause(bool paused)   Engine.Focus(bool focused)        send OnApplicationPause / OnApplicationFocus.
-//   Engine.Reset()                                                forget every object, clock, input, cache and handler (a fresh start).
-//   Input.AddTouch(x, y, TouchPhase, fingerId = 0), Input.SetKey(KeyCode, bool down), Input.PressKey(KeyCode),
-//   Input.SetMouse(int button, bool down, Vector3 position), Input.SetAxis(string name, float value): seen from the next frame.
+//   Input.AddTouch(x, y, TouchPhase, fingerId = 0), Input.SetKey(KeyCode, bool down), Input.PressKey(KeyCode): seen from the next frame.
 //
 // A scene builder runs like a scene load: Awake/OnEnable of its objects wait until it returns, so it can fill fields first.
 // One frame: input; sceneLoaded (after a load); Start of new components; fixed steps as the clock demands (FixedUpdate,
 // Physics2D.Simulate, WaitForFixedUpdate coroutines); Start again; Update; coroutines (null, WaitForSeconds, ...);
-// Invoke timers; LateUpdate; WaitForEndOfFrame coroutines; due Destroy calls; a requested scene load; quitting.
+// LateUpdate; WaitForEndOfFrame coroutines; due Destroy calls; a requested scene load; quitting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,22 +41,6 @@ namespace UnityEngine
             assetDepth++;
             try { return build(); } finally { assetDepth--; }
         }
-        public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused, c => c.awake && c.gameObject.activeInHierarchy);
-        public static void Focus(bool focused) => Broadcast("OnApplicationFocus", focused, c => c.awake && c.gameObject.activeInHierarchy);
-
-        public static void Reset()
-        {
-            foreach (var go in objects)
-            {
-                go.destroyed = true;
-                foreach (var c in go.components) c.destroyed = true;
-            }
-            objects.Clear(); starts.Clear(); doomed.Clear();
-            Routines.Reset();
-            Quitting = quitPending = inFrame = false;
-            assetDepth = loading = 0;
-            Time.Reset(); Input.Reset(); SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset();
-        }
 
         static void Frame()
         {
@@ -82,7 +63,6 @@ namespace UnityEngine
             RunStarts();
             Broadcast("Update", null, Updating);
             Routines.Resume(Pass.Update);
-            Routines.RunInvokes();
             Broadcast("LateUpdate", null, Updating);
             Routines.Resume(Pass.EndOfFrame);
             DestroyDue();
@@ -112,7 +92,7 @@ namespace UnityEngine
 
         static void Run(Component c, Reflect.Handler h, object arg)
         {
-            if (Reflect.Invoke(c, h, arg) is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Routines.Start(mb, routine, null);
+            if (Reflect.Invoke(c, h, arg) is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Routines.Start(mb, routine);
         }
         static void Call(Component c, string message)
         {
@@ -226,7 +206,6 @@ namespace UnityEngine
                 Disable(c);
                 if (c.awake) Call(c, "OnDestroy");
                 Routines.Stop(r => ReferenceEquals(r.owner, c));
-                Routines.invokes.RemoveAll(i => ReferenceEquals(i.owner, c));
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; }
         public override string ToString() => text;
@@ -91,12 +90,6 @@ namespace UnityEngine
                     if (!files.ContainsKey(key)) files[key] = f;
                 }
             return files;
-        }
-
-        internal static void Reset()
-        {
-            cache.Clear();
-            files = null;
         }
     }
 }
