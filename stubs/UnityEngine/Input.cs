@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (touches, keys, mouse, axes), fed by the host; Touch, TouchPhase, KeyCode.
+// Stand-in for UnityEngine.Input (touches, keys, mouse; no axes), fed by the host; Touch, TouchPhase, KeyCode.
 using System;
 using System.Collections.Generic;
 
@@ -21,8 +21,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> lastFrame = new Dictionary<string, int>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly HashSet<string> buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
         static readonly List<Touch> frameTouches = new List<Touch>();
         static readonly Dictionary<int, Vector2> fingers = new Dictionary<int, Vector2>();
 
@@ -34,12 +32,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => mouse[button];
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
         public static bool GetMouseButtonUp(int button) => mouseUp[button];
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => buttonsUp.Contains(buttonName);
-        public static bool anyKeyDown => keysDown.Count > 0 || buttonsDown.Count > 0 || Array.IndexOf(mouseDown, true) >= 0;
+        public static float GetAxis(string axisName) => 0f;   // the host feeds no axes or virtual buttons
+        public static bool GetButtonDown(string buttonName) => false;
+        public static bool GetButtonUp(string buttonName) => false;
+        public static bool anyKeyDown => keysDown.Count > 0 || Array.IndexOf(mouseDown, true) >= 0;
 
-        // Host API: each event is seen from the next frame; events on one finger/key/button/axis land one frame apart.
+        // Host API: each event is seen from the next frame; events on one finger, key or mouse button land one frame apart.
         // Finger 0 also drives mouse button 0 and mousePosition, as on a phone.
         public static void AddTouch(float x, float y, TouchPhase phase, int fingerId = 0) => Queue("touch" + fingerId, () =>
         {
@@ -74,7 +72,7 @@ namespace UnityEngine
 
         internal static void NextFrame()
         {
-            keysDown.Clear(); keysUp.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); frameTouches.Clear();
+            keysDown.Clear(); keysUp.Clear(); frameTouches.Clear();
             Array.Clear(mouseDown); Array.Clear(mouseUp);
             var held = new Dictionary<int, Vector2>(fingers);
             foreach (var e in queue.FindAll(e => e.frame <= Time.frameCount)) e.apply();
