@@ -126,7 +126,7 @@ public class TankInputManager : InputManager {
 	/// <param name="touch">Touch</param>
 	public override void ProcessTouchInput (Touch touch)
 	{
-		if (touch.position.x < Screen.width / 2) {
+		if (touch.fingerId == touchIDLeft || (touch.fingerId != touchIDRight && touch.position.x < Screen.width / 2)) {
 			side = Side.LEFT;
 			if (touch.phase.Equals (TouchPhase.Began) && touchIDLeft == -1) {
 				touchIDLeft = touch.fingerId;
@@ -163,7 +163,7 @@ public class TankInputManager : InputManager {
 					}	
 				}
 			}
-			if (touch.phase.Equals (TouchPhase.Ended) && touchIDLeft == touch.fingerId) {
+			if ((touch.phase.Equals (TouchPhase.Ended) || touch.phase.Equals (TouchPhase.Canceled)) && touchIDLeft == touch.fingerId) {
 				touchIDLeft = -1;
                 leftFlick = false;
                 player.OnInputUp (side1, touch.position);
@@ -212,7 +212,7 @@ public class TankInputManager : InputManager {
                     }
                 }
 			}
-			if (touch.phase.Equals (TouchPhase.Ended) && touchIDRight == touch.fingerId) {
+			if ((touch.phase.Equals (TouchPhase.Ended) || touch.phase.Equals (TouchPhase.Canceled)) && touchIDRight == touch.fingerId) {
 				touchIDRight = -1;
                 rightFlick = false;
                 player.OnInputUp (side2, touch.position);

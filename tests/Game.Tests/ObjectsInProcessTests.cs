@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 20 and 22/27 where only the game objects show the result: the ground kept under the driving tank,
-// the rider swapped on the tank, the effects and ambient sliders reaching their audio sources. Each test leaves the game at the menu.
+// Jobs 6, 7/8, 20 and 22/27 where only the game objects show the result: the ground kept under the driving tank,
+// touches kept on the side they began on, the rider swapped on the tank, the effects and ambient sliders reaching their audio sources. Each test leaves the game at the menu.
 [Collection("InProcess")]
 public class ObjectsInProcessTests
 {
@@ -42,6 +42,26 @@ public class ObjectsInProcessTests
 		}
 		Assert.True(player.transform.position.x - start > 150 && !ground.startingTile.activeSelf);
 		PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex = checkpoint;
+		InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
+	}
+
+	[Fact]
+	public void ATouchDraggedAcrossTheMiddleOrCanceledIsReleasedOnTheSideItBeganOn()
+	{
+		var player = StartRun();
+		InProcess.Run("wait 1");
+		foreach (string release in new[] { "touch 1500 500 moved;frames 1;touch 1500 500 ended", "touch 300 500 canceled" })
+		{
+			InProcess.Run(("touch 300 500 began;frames 1;" + release + ";wait 4;touch 300 500 began;frames 2").Split(';'));
+			Assert.True(player.GetComponent<Rigidbody2D>().velocity.y > 1f, "the left side jumps after " + release);
+			InProcess.Run("touch 300 500 ended", "wait 4");
+		}
+		foreach (string release in new[] { "touch 300 500 moved;frames 1;touch 300 500 ended", "touch 1500 500 canceled" })
+		{
+			int fired = Statistics.Instance.BulletsFired;
+			InProcess.Run(("touch 1500 500 began;frames 1;" + release + ";wait 3").Split(';'));
+			Assert.True(Statistics.Instance.BulletsFired > fired, "the right side fires on " + release);
+		}
 		InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
 	}
 
