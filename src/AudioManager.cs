@@ -481,7 +481,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
                 source = currentAudioSource;
             }
 
-            source.volume = GameManager.Instance.settings.SFXVolume;
+            source.volume = muted ? 0 : GameManager.Instance.settings.SFXVolume;
             if (spatial)
             {
                 source.spatialBlend = SpatialBlend;
@@ -506,6 +506,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
         {
             source.Stop();
         }
+        Instance.jingleSources.Clear();
     }
 
     public static void PlayJingle(string soundName, float delay = 0f)
@@ -528,6 +529,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
         {
             source.Stop();
         }
+        jingleSources.Clear();
 
         playJingleCoroutine = StartCoroutine(PlayJingleCoroutine(clip, delay));
 
@@ -552,7 +554,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
                 source = currentAudioSource;
             }
 
-            source.volume = GameManager.Instance.settings.BGMVolume;
+            source.volume = muted ? 0 : GameManager.Instance.settings.BGMVolume;
             source.spatialBlend = 0;
             source.clip = clip;
             jingleSources.Add(source);
@@ -564,7 +566,11 @@ public class AudioManager : PersistentSingleton<AudioManager>
             float duration = clip.length;
             while (timer < duration && source.isPlaying)
             {
-                if (timer / duration < 0.8f)
+                if (muted)
+                {
+                    musicSource.volume = 0;
+                }
+                else if (timer / duration < 0.8f)
                 {
                     musicSource.volume = Mathf.Lerp(
                         GameManager.Instance.settings.BGMVolume,
@@ -583,7 +589,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
                 yield return null;
             }
 
-            musicSource.volume = GameManager.Instance.settings.BGMVolume;
+            musicSource.volume = muted ? 0 : GameManager.Instance.settings.BGMVolume;
         }
     }
 
