@@ -47,6 +47,7 @@ public class ContinueScreen : UIScreen
         }
 
         timer = countdownDuration;
+        reviveTriggered = false;
         timerStart = Time.realtimeSinceStartup;
 
         Time.timeScale = 0.01f;

@@ -32,10 +32,9 @@ public class EnemyTutorialScreen : UIScreen
         {
             highlightImage.transform.position = enemy.lastPosition;
             CameraScript.CenterOnEnemy(enemy.lastPosition);
+            headerText.text = Singleton<EnemyManager>.Instance.enemyDataDict[enemy.enemyType].Name;
+            descriptionText.text = Singleton<EnemyManager>.Instance.enemyDataDict[enemy.enemyType].Description;
         }
-
-        headerText.text = Singleton<EnemyManager>.Instance.enemyDataDict[enemy.enemyType].Name;
-        descriptionText.text = Singleton<EnemyManager>.Instance.enemyDataDict[enemy.enemyType].Description;
 
         // Unscaled time is used because timeScale is now zero, so scaled Time.time would not
         // advance and the delay in OnButton_Continue could never elapse.
@@ -46,7 +45,8 @@ public class EnemyTutorialScreen : UIScreen
     public void Update()
     {
         // Keeps the highlight half a unit above the enemy's last position every frame.
-        highlightImage.transform.position = enemy.lastPosition + new Vector3(0f, 0.5f, 0f);
+        if (enemy != null)
+            highlightImage.transform.position = enemy.lastPosition + new Vector3(0f, 0.5f, 0f);
     }
 
     public void OnButton_Continue()

@@ -11,6 +11,7 @@ public class GroundDecorationPool : ObjectPool
 	public GroundDecorationPool(ObjectPoolData poolData, Transform parent)
 		: base(poolData, parent)
 	{
+		backgroundElement = poolData.OriginalObject.GetComponent<GroundDecorationElement>();
 	}
 
 	public GroundDecorationPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic)

@@ -43,7 +43,7 @@ public class RenderAs2D : MonoBehaviour {
 				// Passing true also collects inactive children.
 				renderers.AddRange(GetComponentsInChildren<Renderer>(true));
 			} else {
-				if(affectParticleRenderers) renderers.AddRange(GetComponentsInChildren<ParticleRenderer>(true));
+				if(affectParticleRenderers) renderers.AddRange(GetComponentsInChildren<ParticleSystemRenderer>(true));
 				if(affectSpriteRenderers) renderers.AddRange(GetComponentsInChildren<SpriteRenderer>(true));
 				if(affectMeshRenderers) renderers.AddRange(GetComponentsInChildren<MeshRenderer>(true));
 			}

@@ -36,6 +36,7 @@ public class ScoresScreen : UIScreen
 	private GameObject					PreviousHighlightBottom;
 
 	private bool						isLoadingLeaderboards;
+	private Coroutine					loadingLeaderboards;
 	private LeaderboardCollection		selectedCollection;
 	private Level						selectedLevel;
 	private List<LeaderboardsElement>	lbList;
@@ -104,6 +105,11 @@ public class ScoresScreen : UIScreen
 	}
 	private void RefreshLeaderboards()
 	{
+		if(isLoadingLeaderboards)
+		{
+			StopCoroutine(loadingLeaderboards);
+			isLoadingLeaderboards = false;
+		}
 		lbContainer.SetActive(true);
 		ClearLeaderboards();
 		
@@ -232,7 +238,7 @@ public class ScoresScreen : UIScreen
 
 	private void OnScoresRecieved()
 	{
-		StartCoroutine(CreateLeaderboards());
+		loadingLeaderboards = StartCoroutine(CreateLeaderboards());
 		SocialManager.ScoresRecieved -= OnScoresRecieved;
 		waitingForScores = false;
 	}

@@ -2,7 +2,6 @@
 namespace UnityEngine
 {
     public class ParticleSystemRenderer : Renderer { }
-    public class ParticleRenderer : Renderer { }
 
     public class ParticleSystem : Component
     {
