@@ -14,6 +14,12 @@ public class EnemyMinerHeli : Enemy
         mineSpawner = gameObject.transform.Find ("MineSpawner");
     }
 
+    protected override void OnEnable ()
+    {
+        base.OnEnable ();
+        activeAtack = false;
+    }
+
     IEnumerator DropMine ()
     {
         while (destroyed == false)

@@ -38,6 +38,9 @@ public class EnemyPoisonTank : Enemy
       }
       audioSource.Play();
 
+      this.attacked = false;
+      this.currentSpeed = 0f;
+
       this.motor.maxMotorTorque = 10000f;
       this.fxFumes.transform.parent = this.fumesParent;
       this.fxFumes.transform.localPosition = this.fumesLocalPosition;
