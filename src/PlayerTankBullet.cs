@@ -1,6 +1,7 @@
 /*
- * Player shell set up by Initialize, which must be called after each spawn. Starting scale, speed
- * and trail width are cached in Awake and restored there before active power-ups change them.
+ * Player shell set up by Initialize, which must be called after each spawn. Starting scale, speed,
+ * damage, gravity and trail width are cached in Awake and restored there before active power-ups
+ * change them.
  * Ballistic shells get one force push and later take on the tank's horizontal speed. Straight
  * shells move a fixed step each physics step. Big shells take no damage through TakeDamage(float)
  * and split off one angled copy on their first hit.
@@ -11,6 +12,8 @@ public class PlayerTankBullet : Bullet {
     public float speed = 1200f;
 
     private float startingSpeed;
+    private float startingDamage;
+    private float startingGravityScale;
     protected Rigidbody2D player;
     private bool changedVelocity = false;
     private Rigidbody2D rigidbody2D;
@@ -27,20 +30,26 @@ public class PlayerTankBullet : Bullet {
         base.Awake();
         rigidbody2D = gameObject.GetComponent<Rigidbody2D>();
         startingSpeed = speed;
+        startingDamage = damageAmount;
+        startingGravityScale = rigidbody2D.gravityScale;
         startingScale = transform.localScale;
 
         trail = GetComponentInChildren<TrailRenderer>();
         trailStartWidth = trail.startWidth;
     }
 
-    public void Initialize(Rigidbody2D player) {
+    public void Initialize(Rigidbody2D player, bool isCloned = false) {
         trail.startWidth = trailStartWidth;
 
         transform.localScale = startingScale;
         spawnedSmallBullet = false;
         changedVelocity = false;
-        isCloned = false;
+        this.isCloned = isCloned;
         speed = startingSpeed;
+        damageAmount = startingDamage;
+        rigidbody2D.gravityScale = startingGravityScale;
+        rigidbody2D.isKinematic = false;
+        lifeTime = 0f;
 
         this.player = player;
 
@@ -140,8 +149,7 @@ public class PlayerTankBullet : Bullet {
             pb.isStraight = isStraight;
             pb.isBig = isBig;
 
-            pb.Initialize(player);
-            pb.isCloned = true;
+            pb.Initialize(player, true);
         }
 
         if(!isBig) {
