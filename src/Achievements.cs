@@ -121,7 +121,11 @@ public class Achievements : PersistentSingleton<Achievements>
                 returnValue += PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.MINER_HELI];
                 break;
             case AchievementType.DestroyTanks:
-                returnValue = PlayerData.TotalStatistics.killedEnemies - GetAchievementCurrentValue(AchievementType.DestroyHelis);
+                returnValue = PlayerData.TotalStatistics.killedEnemies
+                    - PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.HELI]
+                    - PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.HELI_BULDOGER]
+                    - PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.MOVING_HELI]
+                    - PlayerData.TotalStatistics.killedEnemiesTypes[EnemyManager.EnemyType.MINER_HELI];
                 break;
             case AchievementType.Jump:
                 returnValue = PlayerData.TotalStatistics.jumpsOnEnemies;

@@ -233,7 +233,7 @@ public class AnalyticsManager
 
         string customEvent = eventName;
         var parameters = new Dictionary<string, object>();
-        parameters.Add(UNITY_PARAM_SURVIVED_TIME_OLD,  eventData.SurvivedTime * 60 );
+        parameters.Add(UNITY_PARAM_SURVIVED_TIME_OLD,  eventData.SurvivedTime / 60 );
         parameters.Add( UNITY_PARAM_SURVIVED_MINUTES, eventData.SurvivedTimeMinutes );
         parameters.Add( UNITY_PARAM_INTEL, eventData.IntelCollected );
         parameters.Add( UNITY_PARAM_SCORE, eventData.Score );

@@ -62,7 +62,7 @@ public class Enemy : DestroyableObject
                 {
                     hit = Physics2D.Raycast(TankRigidbody.position, -Vector2.up, 10, 1 << (LayerMask.NameToLayer("GROUND")));
                     lastDistanceCheckFrame = Time.frameCount;
-                    return currentFrameDistanceFromGround = Vector2.Distance(TankRigidbody.position, hit.point);
+                    return currentFrameDistanceFromGround = hit.collider ? Vector2.Distance(TankRigidbody.position, hit.point) : 10;
                 }
                 else
                 {

@@ -379,7 +379,7 @@ public class EnemyManager : Singleton<EnemyManager> {
 
         if (showedTaunt == false && showBubbleChance < 15)
         {
-            nextTauntDistance += 300;
+            nextTauntDistance = PlayerData.currentDistance + 300;
             showedTaunt = true;
             if (e.enemyType.Equals(EnemyManager.EnemyType.HELI) ||
                e.enemyType.Equals(EnemyManager.EnemyType.MOVING_HELI) ||

@@ -36,6 +36,9 @@ public class EnemyMoleTank : Enemy
         base.OnEnable();
 
         angle = 0;
+        maxAngle = 45;
+        angleStep = 1;
+        gravity = 1f;
         jumpDistance = UnityEngine.Random.Range(7f, 25f);
         int jumpType = Random.Range (0, 4);
         switch (jumpType)

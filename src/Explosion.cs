@@ -20,6 +20,7 @@ public class Explosion : SimpleDestroy {
 
     public void Initialize(Vector3 position, float startScale, float endScale, float expandSpeed, bool showExplosion, ExplosionType type, bool dontDestroy = false) {
         initialized = true;
+        killCount = 0;
 
         transform.position = position;
 

@@ -201,7 +201,7 @@ public class GlobalSettings : PersistentSingleton<GlobalSettings>
 		minutesBeforeFirstAd = float.Parse(generalSettingsValues["gs_ads_first_after_minutes"][0], CultureInfo.InvariantCulture); 
 		promoScreenInterval = int.Parse(generalSettingsValues["gs_ads_promo_interval"][0]);
 
-		boosterDurationMinutes = int.Parse(generalSettingsValues["gs_booster_duration"][0]);
+		boosterDurationMinutes = float.Parse(generalSettingsValues["gs_booster_duration"][0], CultureInfo.InvariantCulture);
 		rewardTimer = boosterDurationMinutes;
 		boosterUnlockIntel = int.Parse(generalSettingsValues["gs_booster_intel_requirement"][0]);
 		

@@ -358,6 +358,7 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 		tempObject.transform.position = hit.point;
 		tempObject.transform.rotation = Quaternion.Euler(0, 0, Utils.AngleBetween(Vector2.up, hit.normal));
 		tempObject.transform.parent = transform;
+		scorePoles.Add(tempObject);
 		poleScript.Initialize();
 
 		return tempObject;

@@ -79,11 +79,12 @@ public class InteractablesManager : Singleton<InteractablesManager>
 
 		position = hit.point;
 		angle = Utils.AngleBetween(Vector2.up, hit.normal);
+		bool onGround = hit.collider;
 
 		origin = new Vector3(distance + PlayerData.startDistance + 0.5f, CameraScript.Instance.transform.position.y + 50f);
 		hit = Physics2D.Raycast(origin, -Vector2.up, 100f, 1 << LayerMask.NameToLayer("GROUND"));
 
-		return (bool)hit.collider;
+		return onGround && hit.collider;
 	}
 
 	private bool SpawnCheckpoint(CheckpointData checkpointData, bool finishLine)

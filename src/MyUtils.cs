@@ -14,6 +14,6 @@ internal static class MyUtils
 
     public static string DateToString(DateTime dateTime)
     {
-        return dateTime.Day + "" + dateTime.Month + "" + dateTime.Year;
+        return dateTime.Day + "." + dateTime.Month + "." + dateTime.Year;
     }
 }

@@ -1092,6 +1092,7 @@ public class PlayerTank : DestroyableObject
                 {
                     StartCoroutine(DisableDash(0));
                 }
+                timer -= Time.fixedDeltaTime;
                 yield return new WaitForFixedUpdate();
             }
             StartCoroutine(DisableDash(0));

@@ -81,7 +81,7 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 			{
 				activePowerUpTimes[i] -= Time.deltaTime;
 			}
-			if (activePowerUpTimes[i] < ResourcesManager.Instance.PowerupEndAnimation.AnimationLenght)
+			if (activePowerUpTimes[i] != -1 && activePowerUpTimes[i] < ResourcesManager.Instance.PowerupEndAnimation.AnimationLenght)
 			{
 				if (!endAnimations.ContainsKey(activePowerUps[i]))
 				{
@@ -159,10 +159,9 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 						powerup.transform.position = spawnPosition;
 						powerup.GetComponent<PowerUp>().Inititialize(data.type, data.UnlockedLevel, this);
 						if (GameManager.Instance.IsBoosterActive)
-							nextPowerupDistance += (int)(PowerupSpawnDistance * (GlobalSettings.BoosterSpawnInterval));
+							nextPowerupDistance += (int)(PowerupSpawnDistance * (GlobalSettings.BoosterSpawnInterval)) * (unlockedPowerUpList.Count > 1 ? 1 : 2);
 						else
-							nextPowerupDistance += PowerupSpawnDistance;
-						nextPowerupDistance *= unlockedPowerUpList.Count > 1 ? 1 : 2;
+							nextPowerupDistance += PowerupSpawnDistance * (unlockedPowerUpList.Count > 1 ? 1 : 2);
 						lastSpawnedIndex = index;
 						yield return new WaitForSeconds(1f);
 					}

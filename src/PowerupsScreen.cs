@@ -68,6 +68,7 @@ public class PowerupsScreen : UIScreen
 			infoPages[pageIterator].SetPage(powerupType, infoSprite);
             infoPages[pageIterator].gameObject.SetActive(true);
             currentSelection = powerupType;
+            isSomethingSelected = true;
         }
 	}
 }

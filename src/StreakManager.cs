@@ -218,12 +218,14 @@ public class StreakManager : Singleton<StreakManager>
 
 	void CheckOneJumpKill()
 	{
-		if(killedEnemies.Count >= 3 //almost the third kill concerned
+		if(killedEnemies.Count - index[StreakType.OneJump] >= 3 //almost the third kill concerned
 		   && Time.time - killedEnemies[killedEnemies.Count - 2].time <= 0.1f //in less than 0.1s
+		   && killedEnemies[killedEnemies.Count - 1].killedBy.Equals(KillStreak.KilledBy.JUMP)
 		   && killedEnemies[killedEnemies.Count - 2].killedBy.Equals(KillStreak.KilledBy.JUMP)
 		   && killedEnemies[killedEnemies.Count - 3].killedBy.Equals(KillStreak.KilledBy.JUMP))
 		{
 			AddStrikeToList(StreakType.OneJump);
+			index[StreakType.OneJump] = killedEnemies.Count;
 		}
 	}
 

@@ -73,7 +73,7 @@ public class TankProgressPage : UIScreen
                 ProjectCards[i].LockedParent.SetActive(true);
             }
 
-            if (index == currentIndex)
+            if (index == currentIndex && i < take)
             {
                 int prevRange = index != 0 ? Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData[index - 1].RequiredIntel : 0;
                 currentProgress = (float)(PlayerData.TotalStatistics.intelCollected - prevRange) / (float)(Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData[index].RequiredIntel - prevRange);

@@ -126,7 +126,7 @@ public class fxControllerTank : MonoBehaviour {
 		Rigidbody2D parentRB = transform.GetComponentInChildren<Rigidbody2D>();
 		float startVelocity = parentRB.velocity.x;
 		
-		while(parentRB.velocity.x > (startVelocity*AutoStopDashSpeed)){
+		while(Mathf.Abs(parentRB.velocity.x) > Mathf.Abs(startVelocity*AutoStopDashSpeed)){
 			yield return new WaitForEndOfFrame();
 		}
 		dashFXController.Stop();
