@@ -71,8 +71,8 @@ public class PowerUpTests
 }
 
 // Job 10's thirteen types, each picked up in a story run from a pickup placed ahead of the tank as PowerUpsManager places them:
-// its effect on the tank, its name and running timer on the HUD, its end animation in the last seconds, its end. Inside the
-// program, where the tank's state shows; the EnemyManager is switched off so that no shot cuts a power-up short.
+// its effect on the tank, its name and running timer on the HUD, its end animation in the last seconds, its end; shells taken
+// again from their pools under and after power-ups. Inside the program, where the tank's state shows; the EnemyManager is switched off so that no shot cuts a power-up short.
 [Collection("InProcess")]
 public class PowerUpInProcessTests
 {
@@ -123,6 +123,48 @@ public class PowerUpInProcessTests
 			output += shown + ended;
 		}
 		Assert.DoesNotContain("Exception", output);
+		saved.CurrentLevelCheckpointIndex = checkpoint;
+		InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
+	}
+
+	static PlayerTankBullet[] Shells(string prefab = "") => UnityEngine.Object.FindObjectsOfType<PlayerTankBullet>().Where(b => b.name.StartsWith(prefab) && b.gameObject.activeSelf).ToArray();
+
+	// Fires one shell after another (the last lands before the next, so the pool gives the same one again) and checks each as it leaves.
+	static void Fire(string prefab, int shots, Action<PlayerTankBullet> check)
+	{
+		for (int i = 0; i < shots; i++)
+		{
+			InProcess.Run("wait 1.2", "touch 1500 500 began", "frames 1", "touch 1500 500 ended", "frames 1");
+			check(Assert.Single(Shells(prefab)));
+		}
+	}
+
+	[Fact]
+	public void ShellsTakenAgainFromTheirPoolStartFromTheirPrefabsValues()
+	{
+		var saved = PersistentSingleton<PlayerData>.Instance;
+		int checkpoint = saved.CurrentLevelCheckpointIndex, bigBullet = PlayerData.powerUpsData[T.BIG_BULLET].UnlockedLevel;
+		saved.CurrentLevelCheckpointIndex = 0;
+		string output = InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60", "press MenuScreen.OnButton_Play", "frames 60");
+		UnityEngine.Object.FindObjectOfType<EnemyManager>().enabled = false;
+		output += InProcess.Run("press TutorialScreen.OnButton_Play", "wait 1");
+		var manager = PowerUpsManager.Instance;
+
+		manager.ApplyPowerUp(T.MUSHROOM, 0);
+		Fire("playerBullet", 2, b => Assert.Equal(2f, b.damageAmount));
+		manager.ApplyPowerUp(T.BIG_BULLET, 1);
+		Fire("bigBullet2", 4, b => Assert.Equal(0.5f, b.GetComponent<Rigidbody2D>().gravityScale));
+		var before = Shells();
+		Assert.Single(Shells("bigBullet2")).TakeDamage(1f);
+		Assert.Equal(1f, Assert.Single(Shells().Except(before)).transform.localScale.x);   // its copy, not grown by the mushroom
+
+		manager.StartCoroutine(manager.DisablePowerUp(T.MUSHROOM, 0f));
+		manager.StartCoroutine(manager.DisablePowerUp(T.BIG_BULLET, 0f));
+		output += InProcess.Run("wait 1");
+		Fire("playerBullet", 2, b => Assert.Equal(1f, b.damageAmount));
+
+		Assert.DoesNotContain("Exception", output);
+		PlayerData.powerUpsData[T.BIG_BULLET].UnlockedLevel = bigBullet;
 		saved.CurrentLevelCheckpointIndex = checkpoint;
 		InProcess.Run("press PauseScreen.OnButton_Quit", "frames 60");
 	}
