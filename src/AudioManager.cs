@@ -506,7 +506,6 @@ public class AudioManager : PersistentSingleton<AudioManager>
         {
             source.Stop();
         }
-        Instance.jingleSources.Clear();
     }
 
     public static void PlayJingle(string soundName, float delay = 0f)
@@ -590,6 +589,7 @@ public class AudioManager : PersistentSingleton<AudioManager>
             }
 
             musicSource.volume = muted ? 0 : GameManager.Instance.settings.BGMVolume;
+            jingleSources.Remove(source);
         }
     }
 

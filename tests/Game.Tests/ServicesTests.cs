@@ -144,5 +144,12 @@ public class ServicesInProcessTests
 		Run("wait 1.5");
 		Assert.False(Source("game_summary").isPlaying);
 		Assert.Equal(0.5f, music.volume, 3);
+
+		// The ended jingle's source, taken again for an effect, is no jingle when the jingles stop.
+		var jingle = Source("game_summary");
+		for (int i = 0; i < 20 && jingle.clip.name == "game_summary"; i++) { AudioManager.PlaySound("ui_pause"); Run("frames 1"); }
+		Assert.True(jingle.isPlaying);
+		AudioManager.StopAllJingles();
+		Assert.True(jingle.isPlaying);
 	}
 }
