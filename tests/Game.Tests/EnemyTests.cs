@@ -120,6 +120,16 @@ public class EnemyTests
 			var again = Spawn(E.BIG_TANK)[0];
 			Assert.Same(tank, again);
 			Assert.True(!again.destroyed && again.HP == hp && again.killedBulletFireTime == -1f && again.GetComponentsInChildren<Rigidbody2D>().All(b => b.velocity == Vector2.zero && b.angularVelocity == 0f), "afresh");
+
+			o += NewRun();
+			var miner = Spawn(E.MINER_HELI)[0];
+			o += Until(() => All<Mine>().Any(), Step);
+			var dropped = All<Mine>();
+			foreach (var mine in dropped) UnityEngine.Object.Destroy(mine.gameObject);   // before the tank drives into it
+			EnemyManager.Instance.EnemyOutOfBounds(miner);   // culled, back in its pool
+			Assert.Same(miner, Spawn(E.MINER_HELI)[0]);
+			o += Until(() => All<Mine>().Except(dropped).Any(), Step);
+			Assert.True(All<Mine>().Except(dropped).Any(), "the miner heli drops mines again");
 			return o;
 		});
 		Assert.DoesNotContain("Exception", output);
