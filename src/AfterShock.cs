@@ -15,20 +15,20 @@ public class AfterShock : MonoBehaviour
 	private void Awake()
 	{
 		shockPoints = new List<Vector2>();
-		Vector3 vector = new Vector3(3f, 10f);
+		Vector3 rayOffset = new Vector3(3f, 10f);
 		if (PlayerData.powerUpsData[PowerUpData.PowerUpType.SMASH].UnlockedLevel < 1)
 		{
 			raycount /= 2;
 		}
 		if (PersistentSingleton<GameManager>.Instance.Player.MushroomScale > 1f)
 		{
-			raycount = (int)((float)raycount * 1.5f);
+			raycount = (int)(raycount * 1.5f);
 		}
 		for (int i = 0; i < raycount; i++)
 		{
-			RaycastHit2D raycastHit2D = Physics2D.Raycast(PersistentSingleton<GameManager>.Instance.Player.transform.position + vector, Vector2.down, 50f, 1 << LayerMask.NameToLayer("GROUND"));
-			shockPoints.Add(raycastHit2D.point);
-			vector.x += 2f;
+			RaycastHit2D groundHit = Physics2D.Raycast(PersistentSingleton<GameManager>.Instance.Player.transform.position + rayOffset, Vector2.down, 50f, 1 << LayerMask.NameToLayer("GROUND"));
+			shockPoints.Add(groundHit.point);
+			rayOffset.x += 2f;
 		}
 		StartCoroutine(ApplyShock());
 		Object.Destroy(base.gameObject, 5f);
@@ -39,13 +39,13 @@ public class AfterShock : MonoBehaviour
 		for (int i = 0; i < raycount; i++)
 		{
 			Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.SmashRocks, shockPoints[i], Quaternion.identity).transform.localScale = base.transform.localScale;
-			Collider2D[] array = Physics2D.OverlapBoxAll(shockPoints[i], collisionBoxSize, 0f, (1 << LayerMask.NameToLayer("ENEMY")) | (1 << LayerMask.NameToLayer("ENEMY_BULLET")));
-			for (int j = 0; j < array.Length; j++)
+			Collider2D[] hitColliders = Physics2D.OverlapBoxAll(shockPoints[i], collisionBoxSize, 0f, (1 << LayerMask.NameToLayer("ENEMY")) | (1 << LayerMask.NameToLayer("ENEMY_BULLET")));
+			for (int j = 0; j < hitColliders.Length; j++)
 			{
-				DestroyableObject componentInParent = array[j].GetComponentInParent<DestroyableObject>();
-				if (componentInParent != null)
+				DestroyableObject destroyable = hitColliders[j].GetComponentInParent<DestroyableObject>();
+				if (destroyable != null)
 				{
-					componentInParent.Die();
+					destroyable.Die();
 				}
 			}
 			yield return new WaitForSeconds(delay);

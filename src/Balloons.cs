@@ -31,43 +31,38 @@ public class Balloons : MonoBehaviour
 
 	public void Refresh()
 	{
-		foreach (Transform item in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(child.gameObject);
 		}
 		Create();
 	}
 
 	private void Create()
 	{
-		int num = 0;
-		foreach (Transform item in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			Object.Destroy(item.gameObject);
+			Object.Destroy(child.gameObject);
 		}
 		balloons = new List<GameObject>();
-		float d = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
 		for (int i = 0; i < balloonCount; i++)
 		{
-			d = Random.Range(offsetMin * PersistentSingleton<GameManager>.Instance.Player.MushroomScale, offsetMax * PersistentSingleton<GameManager>.Instance.Player.MushroomScale);
-			num2 = Random.Range(heightMin * PersistentSingleton<GameManager>.Instance.Player.MushroomScale, heightMax * PersistentSingleton<GameManager>.Instance.Player.MushroomScale);
-			num3 = Mathf.Clamp(Random.Range(scaleMin, scaleMax), 0f, scaleMax);
-			GameObject gameObject = Object.Instantiate(balloonPrefab, new Vector2(playerTransform.position.x + d, playerTransform.position.y + num2), playerTransform.rotation, base.transform);
-			balloons.Add(gameObject);
-			DistanceJoint2D component = gameObject.GetComponent<DistanceJoint2D>();
-			component.anchor *= num3;
-			component.connectedAnchor = new Vector2(d, 0f);
-			component.connectedBody = playerTransform.GetComponent<Rigidbody2D>();
-			SpriteRenderer component2 = gameObject.GetComponent<SpriteRenderer>();
-			component2.sortingOrder -= num;
-			LineRenderer component3 = gameObject.GetComponent<LineRenderer>();
-			component3.sortingLayerName = gameObject.GetComponent<SpriteRenderer>().sortingLayerName;
-			component3.sortingOrder = gameObject.GetComponent<SpriteRenderer>().sortingOrder - 1;
-			num++;
-			gameObject.GetComponent<SpriteRenderer>().color = Random.ColorHSV(0f, 1f, 0f, 0.3f, 0.5f, 1f);
-			gameObject.transform.localScale *= num3;
+			float offsetX = Random.Range(offsetMin * PersistentSingleton<GameManager>.Instance.Player.MushroomScale, offsetMax * PersistentSingleton<GameManager>.Instance.Player.MushroomScale);
+			float height = Random.Range(heightMin * PersistentSingleton<GameManager>.Instance.Player.MushroomScale, heightMax * PersistentSingleton<GameManager>.Instance.Player.MushroomScale);
+			float scale = Mathf.Clamp(Random.Range(scaleMin, scaleMax), 0f, scaleMax);
+			GameObject balloon = Object.Instantiate(balloonPrefab, new Vector2(playerTransform.position.x + offsetX, playerTransform.position.y + height), playerTransform.rotation, base.transform);
+			balloons.Add(balloon);
+			DistanceJoint2D joint = balloon.GetComponent<DistanceJoint2D>();
+			joint.anchor *= scale;
+			joint.connectedAnchor = new Vector2(offsetX, 0f);
+			joint.connectedBody = playerTransform.GetComponent<Rigidbody2D>();
+			SpriteRenderer spriteRenderer = balloon.GetComponent<SpriteRenderer>();
+			spriteRenderer.sortingOrder -= i;
+			LineRenderer lineRenderer = balloon.GetComponent<LineRenderer>();
+			lineRenderer.sortingLayerName = balloon.GetComponent<SpriteRenderer>().sortingLayerName;
+			lineRenderer.sortingOrder = balloon.GetComponent<SpriteRenderer>().sortingOrder - 1;
+			balloon.GetComponent<SpriteRenderer>().color = Random.ColorHSV(0f, 1f, 0f, 0.3f, 0.5f, 1f);
+			balloon.transform.localScale *= scale;
 		}
 	}
 
@@ -85,10 +80,10 @@ public class Balloons : MonoBehaviour
 	{
 		if (!isApplicationQuitting)
 		{
-			foreach (Transform item in base.transform)
+			foreach (Transform child in base.transform)
 			{
-				Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.BalloonPopFx, item.position, item.rotation);
-				Object.Destroy(item.gameObject);
+				Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.BalloonPopFx, child.position, child.rotation);
+				Object.Destroy(child.gameObject);
 			}
 			AudioManager.PlaySound(playerTransform.position, "powerup_balloons_pop");
 		}
@@ -96,7 +91,7 @@ public class Balloons : MonoBehaviour
 
 	public void Pop()
 	{
-		for (int num = (int)((float)balloons.Count * 0.75f); num > 0; num--)
+		for (int toPop = (int)(balloons.Count * 0.75f); toPop > 0; toPop--)
 		{
 			Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.BalloonPopFx, Utils.Last(balloons).transform.position, Utils.Last(balloons).transform.rotation);
 			Object.Destroy(Utils.Last(balloons));
@@ -109,11 +104,11 @@ public class Balloons : MonoBehaviour
 	{
 		foreach (GameObject balloon in balloons)
 		{
-			LineRenderer component = balloon.GetComponent<LineRenderer>();
-			Vector2 position = balloon.GetComponent<DistanceJoint2D>().connectedAnchor + new Vector2(playerTransform.position.x, playerTransform.position.y);
-			Vector2 position2 = balloon.GetComponent<DistanceJoint2D>().anchor + new Vector2(balloon.transform.position.x, balloon.transform.position.y);
-			component.SetPosition(0, position);
-			component.SetPosition(1, position2);
+			LineRenderer lineRenderer = balloon.GetComponent<LineRenderer>();
+			Vector2 playerAnchor = balloon.GetComponent<DistanceJoint2D>().connectedAnchor + new Vector2(playerTransform.position.x, playerTransform.position.y);
+			Vector2 balloonAnchor = balloon.GetComponent<DistanceJoint2D>().anchor + new Vector2(balloon.transform.position.x, balloon.transform.position.y);
+			lineRenderer.SetPosition(0, playerAnchor);
+			lineRenderer.SetPosition(1, balloonAnchor);
 		}
 	}
 }

@@ -300,30 +300,30 @@ public class EnemyManager : Singleton<EnemyManager> {
 
     public Enemy InstantiateEnemy(EnemyType e, Vector3 position, Quaternion rotation)
     {
-        GameObject _obj;
-        ObjectPool p;
-        var poolExists = enemyPool.TryGetValue(e, out p);
+        GameObject enemyObject;
+        ObjectPool pool;
+        var poolExists = enemyPool.TryGetValue(e, out pool);
         if (poolExists)
-            _obj = p.Spawn(position, rotation, true);
+            enemyObject = pool.Spawn(position, rotation, true);
         else
-            _obj = Instantiate(enemyPrefabs[e], position, rotation);
-        var enemy = _obj.GetComponent<Enemy>();
+            enemyObject = Instantiate(enemyPrefabs[e], position, rotation);
+        var enemy = enemyObject.GetComponent<Enemy>();
         enemy.Pooled = poolExists;
         return enemy;
     }
 
     public Enemy InstantiateEnemy(EnemyType e, Vector3 position)
     {
-        GameObject _obj;
-        ObjectPool p;
-        var poolExists = enemyPool.TryGetValue(e, out p);
+        GameObject enemyObject;
+        ObjectPool pool;
+        var poolExists = enemyPool.TryGetValue(e, out pool);
         if (poolExists) {
-            _obj = p.Spawn(position);
+            enemyObject = pool.Spawn(position);
         } else {
-            _obj = Instantiate(enemyPrefabs[e]);
-            _obj.transform.position = position;
+            enemyObject = Instantiate(enemyPrefabs[e]);
+            enemyObject.transform.position = position;
         }
-        var enemy = _obj.GetComponent<Enemy>();
+        var enemy = enemyObject.GetComponent<Enemy>();
         enemy.Pooled = poolExists;
         return enemy;
     }

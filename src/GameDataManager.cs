@@ -21,7 +21,6 @@ public class GameDataManager : PersistentSingleton<GameDataManager> {
     private void LoadLevelData() {
         Dictionary<string, string[]> sheet = SheetManager.Dictionaries["LevelData"];
         Levels = new Dictionary<Level, LevelData>();
-        int i = 0;
         foreach (var row in sheet) {
             Level level = ((Level)System.Enum.Parse(typeof(Level), row.Value[0]));
             Levels.Add(
@@ -39,7 +38,6 @@ public class GameDataManager : PersistentSingleton<GameDataManager> {
                     Checkpoints = new List<CheckpointData>()
                 }
             );
-            i++;
         }
 
         LoadCheckpointData();

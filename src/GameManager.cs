@@ -460,7 +460,7 @@ public class GameManager : PersistentSingleton<GameManager>
 		Debug.Log("Loading level...");
 	}
 	
-	void OnGameRestarted(Scene arg0, LoadSceneMode arg1)
+	void OnGameRestarted(Scene scene, LoadSceneMode mode)
 	{
 		PersistentSingleton<TransitionManager>.Instance.FadeIn(0);
 
@@ -475,7 +475,7 @@ public class GameManager : PersistentSingleton<GameManager>
 		Debug.Log("Level loaded!");
 	}
 	
-	void OnBackToMenu(Scene arg0, LoadSceneMode arg1)
+	void OnBackToMenu(Scene scene, LoadSceneMode mode)
 	{
 		SaveAll();
 		Initialize();

@@ -50,9 +50,9 @@ public class ObjectPool
 		pool = new List<GameObject>();
 		for (int i = 0; i < Max; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(OriginalObject, Parent);
-			gameObject.SetActive(value: false);
-			pool.Add(gameObject);
+			GameObject instance = UnityEngine.Object.Instantiate(OriginalObject, Parent);
+			instance.SetActive(false);
+			pool.Add(instance);
 		}
 	}
 
@@ -73,26 +73,25 @@ public class ObjectPool
 
 	public GameObject Spawn(Vector3 position, Quaternion rotation, Transform parent, bool prepareEnemy = false)
 	{
-		int num = 0;
 		for (int i = 0; i < pool.Count; i++)
 		{
-			num = (i + CurrentIndex) % pool.Count;
-			if (!pool[num].activeInHierarchy)
+			int poolIndex = (i + CurrentIndex) % pool.Count;
+			if (!pool[poolIndex].activeInHierarchy)
 			{
-				GameObject gameObject = pool[num];
-				CurrentIndex = num;
-				gameObject.transform.position = position;
-				gameObject.transform.rotation = rotation;
-				gameObject.transform.parent = parent;
-				gameObject.SetActive(value: true);
-				return pool[num];
+				GameObject pooledObject = pool[poolIndex];
+				CurrentIndex = poolIndex;
+				pooledObject.transform.position = position;
+				pooledObject.transform.rotation = rotation;
+				pooledObject.transform.parent = parent;
+				pooledObject.SetActive(true);
+				return pool[poolIndex];
 			}
 		}
 		if (Dynamic)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(OriginalObject, position, rotation, parent);
-			pool.Add(gameObject2);
-			return gameObject2;
+			GameObject newObject = UnityEngine.Object.Instantiate(OriginalObject, position, rotation, parent);
+			pool.Add(newObject);
+			return newObject;
 		}
 		return null;
 	}

@@ -8,7 +8,7 @@ public class PlayerWheel : MonoBehaviour
 
 	private ParticleSystem dustParticles;
 
-	private List<GameObject> list;
+	private List<GameObject> touchingGroundObjects;
 
 	[HideInInspector]
 	public PolygonCollider2D edge;
@@ -28,23 +28,22 @@ public class PlayerWheel : MonoBehaviour
 	private void Awake()
 	{
 		InitializeFx();
-		list = new List<GameObject>();
+		touchingGroundObjects = new List<GameObject>();
 		wheelCollider = GetComponent<Collider2D>();
-		ContactFilter2D contactFilter2D = default(ContactFilter2D);
-		filter = contactFilter2D;
+		filter = default(ContactFilter2D);
 		filter.SetLayerMask(1 << LayerMask.NameToLayer("GROUND"));
 	}
 
 	public void InitializeFx()
 	{
-		if (!(dustParticles != null))
+		if (dustParticles == null)
 		{
-			GameObject gameObject = Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.WheelDustFx, base.transform.position, PersistentSingleton<EffectsManager>.Instance.WheelDustFx.transform.rotation);
-			gameObject.transform.position = base.transform.position;
-			gameObject.transform.parent = base.transform.parent.parent;
-			dustParticles = gameObject.GetComponentInChildren<ParticleSystem>();
-			ParticleSystemRenderer component = dustParticles.GetComponent<ParticleSystemRenderer>();
-			component.sortingOrder += zOrder;
+			GameObject dustFx = Object.Instantiate(PersistentSingleton<EffectsManager>.Instance.WheelDustFx, base.transform.position, PersistentSingleton<EffectsManager>.Instance.WheelDustFx.transform.rotation);
+			dustFx.transform.position = base.transform.position;
+			dustFx.transform.parent = base.transform.parent.parent;
+			dustParticles = dustFx.GetComponentInChildren<ParticleSystem>();
+			ParticleSystemRenderer dustRenderer = dustParticles.GetComponent<ParticleSystemRenderer>();
+			dustRenderer.sortingOrder += zOrder;
 			lastPlayerScale = 1f;
 		}
 	}
@@ -67,10 +66,10 @@ public class PlayerWheel : MonoBehaviour
 	{
 		if (collision.collider.gameObject.layer == LayerMask.NameToLayer("GROUND"))
 		{
-			if (!list.Contains(collision.collider.gameObject))
+			if (!touchingGroundObjects.Contains(collision.collider.gameObject))
 			{
 				isTouchingGround = true;
-				list.Add(collision.collider.gameObject);
+				touchingGroundObjects.Add(collision.collider.gameObject);
 				dustParticles.transform.position = collision.contacts[0].point;
 				contact = collision.contacts[0].point;
 				if (dustParticles != null && !dustParticles.isPlaying)
@@ -87,8 +86,8 @@ public class PlayerWheel : MonoBehaviour
 	{
 		if (other.collider.gameObject.layer == LayerMask.NameToLayer("GROUND"))
 		{
-			list.Remove(other.collider.gameObject);
-			if (list.Count == 0)
+			touchingGroundObjects.Remove(other.collider.gameObject);
+			if (touchingGroundObjects.Count == 0)
 			{
 				isTouchingGround = false;
 				stopFXDelay = 0.1f;

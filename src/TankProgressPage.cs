@@ -33,20 +33,20 @@ public class TankProgressPage : UIScreen
             Initialize();
 
         int currentIndex = Singleton<PowerUpsManager>.Instance.GetNextPowerupIndex();
-        int leftTake = PersistentSingleton<PlayerData>.Instance.TankTierList.Take(pageIndex).Sum(s => s.PowerupCount);
-        int take = PersistentSingleton<PlayerData>.Instance.TankTierList[pageIndex].PowerupCount;
+        int pageStartIndex = PersistentSingleton<PlayerData>.Instance.TankTierList.Take(pageIndex).Sum(s => s.PowerupCount);
+        int pagePowerupCount = PersistentSingleton<PlayerData>.Instance.TankTierList[pageIndex].PowerupCount;
 
         for (int i = 0; i < ProjectCards.Length; i++)
         {
-            int index = leftTake + i;
-            if (index < Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData.Count && i < take)
+            int index = pageStartIndex + i;
+            if (index < Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData.Count && i < pagePowerupCount)
             {
-                PowerUpLevelData datasPer = Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData[index];
+                PowerUpLevelData levelData = Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData[index];
                 ProjectCards[i].gameObject.SetActive(true);
-                ProjectCards[i].Icon.sprite = PersistentSingleton<ResourcesManager>.Instance.powerUpsSprites[datasPer.IconName];
-                ProjectCards[i].NameText.text = datasPer.PowerUpData.name;
-                if (datasPer.Level > 1)
-                    ProjectCards[i].NameText.text += " " + datasPer.Level.ToString();
+                ProjectCards[i].Icon.sprite = PersistentSingleton<ResourcesManager>.Instance.powerUpsSprites[levelData.IconName];
+                ProjectCards[i].NameText.text = levelData.PowerUpData.name;
+                if (levelData.Level > 1)
+                    ProjectCards[i].NameText.text += " " + levelData.Level.ToString();
 
             }
             else
@@ -56,7 +56,7 @@ public class TankProgressPage : UIScreen
 
             if (index < currentIndex || currentIndex < 0)
             {
-                if (i < take)
+                if (i < pagePowerupCount)
                 {
                     ProjectCards[i].ProgressImage.fillAmount = 1;
                     ProjectCards[i].UnlockedParent.SetActive(true);
@@ -73,7 +73,7 @@ public class TankProgressPage : UIScreen
                 ProjectCards[i].LockedParent.SetActive(true);
             }
 
-            if (index == currentIndex && i < take)
+            if (index == currentIndex && i < pagePowerupCount)
             {
                 int prevRange = index != 0 ? Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData[index - 1].RequiredIntel : 0;
                 currentProgress = (float)(PlayerData.TotalStatistics.intelCollected - prevRange) / (float)(Singleton<PowerUpsManager>.Instance.SortedPowerupLevelData[index].RequiredIntel - prevRange);
@@ -87,7 +87,7 @@ public class TankProgressPage : UIScreen
 
 
         VersionText.text = (pageIndex + 1).ToString("0.0");
-        ProgressText.text = completedCount + "/" + take;
-        ProgressSlider.value = ((float)completedCount + currentProgress) / (float)take;
+        ProgressText.text = completedCount + "/" + pagePowerupCount;
+        ProgressSlider.value = (completedCount + currentProgress) / pagePowerupCount;
     }
 }

@@ -9,7 +9,7 @@ namespace Com.Google.Android.Gms.Common.Api {
     }
 
     public interface ResultCallback<R> where R : Result {
-        void onResult(R arg_Result_1);
+        void onResult(R result);
     }
 }
 
@@ -21,6 +21,6 @@ namespace Com.Google.Android.Gms.Games.Stats {
 
     public interface Stats {
         Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject>
-            loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+            loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient apiClient, bool forceReload);
     }
 }
