@@ -174,8 +174,8 @@ public class CameraScript : MonoBehaviour {
             }
             else
             {
-                float cXDist = targetTransform.position.y - Mathf.Clamp(tankScript.distanceFromGround, float.MinValue, 18f);
-                Vector3 cPos = new Vector3(targetTransform.position.x, cXDist, targetTransform.position.z);
+                float cameraY = targetTransform.position.y - Mathf.Clamp(tankScript.distanceFromGround, float.MinValue, 18f);
+                Vector3 cPos = new Vector3(targetTransform.position.x, cameraY, targetTransform.position.z);
                 pos = Vector3.SmoothDamp(tmp_pos, cPos, ref smoothDamp, 0.3f);
             }
         }

@@ -82,14 +82,14 @@ public class EffectsManager : PersistentSingleton<EffectsManager>
         return Instance.pooledEffects[effectType].Spawn(position, rotation, false);
     }
 
-    public static void RescaleParticles(GameObject particleSystem, float scale)
+    public static void RescaleParticles(GameObject effectObject, float scale)
     {
-        if ( particleSystem == null )
+        if ( effectObject == null )
         {
             return;
         }
 
-        var particleSystems = particleSystem.GetComponentsInChildren<ParticleSystem>();
+        var particleSystems = effectObject.GetComponentsInChildren<ParticleSystem>();
         foreach (var p in particleSystems)
         {
             p.transform.localScale = Vector3.one * scale;

@@ -214,8 +214,8 @@ public class EnemyManager : Singleton<EnemyManager> {
         {
             var vectorA = Physics2D.Raycast(position + new Vector2(-1f, 50f), -Vector2.up, 100, 1 << LayerMask.NameToLayer("GROUND")).point;
             var vectorB = Physics2D.Raycast(position + new Vector2(1f, 50f), -Vector2.up, 100, 1 << LayerMask.NameToLayer("GROUND")).point;
-            Vector2 vectorNormal = vectorA - vectorB;
-            float hitAngle = (Mathf.Atan2(vectorNormal.y, vectorNormal.x) * 57.29578f) + 180;
+            Vector2 groundDirection = vectorA - vectorB;
+            float hitAngle = (Mathf.Atan2(groundDirection.y, groundDirection.x) * 57.29578f) + 180;
             enemy = Singleton<EnemyManager>.Instance.InstantiateEnemy(enemyType, position, Quaternion.Euler(new Vector3(0, 0, hitAngle)));
         }
         enemy.Initialize(Singleton<EnemyManager>.Instance, enemyType);

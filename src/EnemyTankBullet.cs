@@ -23,9 +23,9 @@ public class EnemyTankBullet : Bullet {
         base.OnEnable();
 
         // Unit vector at the object's z angle; for example, 90 degrees gives (0, 1).
-        Vector3 mouseVector = Quaternion.AngleAxis(transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
+        Vector3 direction = Quaternion.AngleAxis(transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
 
-        rigidBody.AddForce(mouseVector * speed);
+        rigidBody.AddForce(direction * speed);
     }
 
     /// <summary>

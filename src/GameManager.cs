@@ -47,7 +47,7 @@ public class GameManager : PersistentSingleton<GameManager>
 	
 	private HUDScreen hud;
 
-	float timePlayed;
+	float runStartTime;
     //<-- Start gry
     float StartGameTime;
 
@@ -277,7 +277,7 @@ public class GameManager : PersistentSingleton<GameManager>
 			InteractablesManager.Initialize();
 			
 			state = GameState.GAME;
-			timePlayed = Time.time;
+			runStartTime = Time.time;
 			if(PersistentSingleton<PlayerData>.Instance.TopDistance[LevelManager.CurrentLevel] > 0)
 				FindObjectOfType<GroundGenerator>().CheckRecord();
 
@@ -361,7 +361,7 @@ public class GameManager : PersistentSingleton<GameManager>
 		
 
 		PlayerData.TotalStatistics.gamesPlayed++;
-		float timeTaken = Time.time - timePlayed;
+		float timeTaken = Time.time - runStartTime;
 
 		PlayerData.TotalStatistics.timePlayed += timeTaken;
 
@@ -382,7 +382,7 @@ public class GameManager : PersistentSingleton<GameManager>
 
 	public void SetCheckpoint(int index)
 	{
-		float time = Time.time - timePlayed;
+		float time = Time.time - runStartTime;
 		PlayerData.currentCheckpointsInaRow++;
 		PersistentSingleton<PlayerData>.Instance.CurrentLevelCheckpointIndex = index;
         AnalyticsManager.SendEvent(AnalyticsEventType.CheckpointReached, time);

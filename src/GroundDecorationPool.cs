@@ -6,24 +6,24 @@ public class GroundDecorationPool : ObjectPool
 
 	public float LastSpawnPositionX;
 
-	private GroundDecorationElement backgroundElement;
+	private GroundDecorationElement decorationElement;
 
 	public GroundDecorationPool(ObjectPoolData poolData, Transform parent)
 		: base(poolData, parent)
 	{
-		backgroundElement = poolData.OriginalObject.GetComponent<GroundDecorationElement>();
+		decorationElement = poolData.OriginalObject.GetComponent<GroundDecorationElement>();
 	}
 
 	public GroundDecorationPool(GameObject originalObject, Transform parent, int maxObjects, bool dynamic)
 		: base(originalObject, parent, maxObjects, dynamic)
 	{
-		backgroundElement = originalObject.GetComponent<GroundDecorationElement>();
+		decorationElement = originalObject.GetComponent<GroundDecorationElement>();
 	}
 
 	public GameObject SpawnDecoration(Vector2 position, float angle)
 	{
-		position.y += backgroundElement.YPosition.Random;
-		NextSpawnPositionX += backgroundElement.DistanceBetween.Random + 0.1f;
+		position.y += decorationElement.YPosition.Random;
+		NextSpawnPositionX += decorationElement.DistanceBetween.Random + 0.1f;
 		LastSpawnPositionX = position.x;
 		return Spawn(position, Quaternion.Euler(0f, 0f, angle));
 	}
@@ -31,6 +31,6 @@ public class GroundDecorationPool : ObjectPool
 	public new void Destroy()
 	{
 		base.Destroy();
-		backgroundElement = null;
+		decorationElement = null;
 	}
 }

@@ -832,8 +832,8 @@ public class PlayerTank : DestroyableObject
                         AudioManager.PlaySound(barrels[i].transform.position, "shoot_std_shell");
                     }
 
-                    Vector3 angle = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
-                    StartCoroutine(Recoil(angle));
+                    Vector3 barrelDirection = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
+                    StartCoroutine(Recoil(barrelDirection));
                 }
             }
         }
@@ -860,33 +860,33 @@ public class PlayerTank : DestroyableObject
             
     }
 
-    private IEnumerator Recoil(Vector3 angle)
+    private IEnumerator Recoil(Vector3 recoil)
     {
-        angle = -angle;
-        angle.y = Mathf.Clamp(angle.y, -0.1f, 0f);
-        angle.x = Mathf.Clamp(angle.x, -1f, 0f) * 10f;
+        recoil = -recoil;
+        recoil.y = Mathf.Clamp(recoil.y, -0.1f, 0f);
+        recoil.x = Mathf.Clamp(recoil.x, -1f, 0f) * 10f;
 
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.MULTI_BARREL))
         {
-            angle /= 3;
+            recoil /= 3;
         }
 
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.RAPID_FIRE)
            && PlayerData.powerUpsData[PowerUpData.PowerUpType.RAPID_FIRE].UnlockedLevel >= 1)
         {
-            angle *= 0.75f;
+            recoil *= 0.75f;
         }
 
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.BIG_BULLET))
         {
-            angle *= 2;
+            recoil *= 2;
         }
 
         yield return new WaitForFixedUpdate();
 
         yield return new WaitForFixedUpdate();
 
-        tankRigidbody.AddForce(angle * 5000);
+        tankRigidbody.AddForce(recoil * 5000);
     }
 
     private void SetForceField(bool enabled)
@@ -1488,7 +1488,7 @@ public class PlayerTank : DestroyableObject
         {
             if (barrels[i].OverheatValue <= 0.5)
             {
-                Vector3 angle = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
+                Vector3 barrelDirection = Quaternion.AngleAxis(barrels[i].transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
                 if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.BIG_BULLET))
                 {
                     trajectorySpeed = trajectorySpeed * 3f / 4f;
@@ -1498,7 +1498,7 @@ public class PlayerTank : DestroyableObject
                     }
                 }
 
-                Vector2 force = angle * trajectorySpeed / 50;
+                Vector2 force = barrelDirection * trajectorySpeed / 50;
 
                 if (trajectoryIsStraight)
                 {

@@ -68,7 +68,7 @@ public class PlayerTankBullet : Bullet {
             }
         }
 
-        Vector3 mouseVector = Quaternion.AngleAxis(transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
+        Vector3 direction = Quaternion.AngleAxis(transform.rotation.eulerAngles.z, Vector3.forward) * Vector3.right;
 
         if (Singleton<PowerUpsManager>.Instance.activePowerUps.Contains(PowerUpData.PowerUpType.BIG_BULLET)) {
             // For example, 1700 becomes 1275, and 700 becomes 525.
@@ -96,7 +96,7 @@ public class PlayerTankBullet : Bullet {
 
         // Straight shots get no force; FixedUpdate moves them.
         if(!isStraight) {
-            rigidbody2D.AddForce(mouseVector * speed);
+            rigidbody2D.AddForce(direction * speed);
         }
     }
 

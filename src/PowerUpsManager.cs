@@ -393,7 +393,7 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 
 	public static List<PowerUpUnlockData> GetPowerupsBetween(int startValue, int endValue)
 	{
-		bool isOnlyOne = false;
+		bool allUnlocked = false;
 		List<PowerUpUnlockData> data = new List<PowerUpUnlockData>();
 		PowerUpData currentPowerup = null;
 		PowerUpData lastPowerup = null;
@@ -450,7 +450,7 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 		}
 		else
 		{
-			isOnlyOne = true;
+			allUnlocked = true;
 		}
 		if (data.Count == 0)
 			return data;
@@ -472,7 +472,7 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 			data.First().startProgress = ((float)(startValue - previousTimeIntel) / (data[0].unlockValue - previousTimeIntel));
 		}
 		data.Last().currentProgress = ((float)(data.Last().endValue - data.Last().previousValue)) / ((float)(data.Last().unlockValue - data.Last().previousValue));
-		if (isOnlyOne)
+		if (allUnlocked)
 		{
 			data.Last().isLast = true;
 		}

@@ -18,7 +18,7 @@ public class Statistics : Singleton<Statistics>
 
 	public Dictionary<EnemyManager.EnemyType, int> enemiesKilledList;
 
-	private int lastTopDist;
+	private int distanceTraveledAtStart;
 
 	private int _bulletsFired;
 
@@ -71,7 +71,7 @@ public class Statistics : Singleton<Statistics>
 
 	public void Initialize()
 	{
-		lastTopDist = PlayerData.TotalStatistics.distanceTraveled;
+		distanceTraveledAtStart = PlayerData.TotalStatistics.distanceTraveled;
 		enemiesKilledList = new Dictionary<EnemyManager.EnemyType, int>();
 		for (int i = 0; i <= 19; i++)
 		{
@@ -86,7 +86,7 @@ public class Statistics : Singleton<Statistics>
 	{
 		if (PersistentSingleton<GameManager>.Instance.state == GameManager.GameState.GAME)
 		{
-			PlayerData.TotalStatistics.distanceTraveled = lastTopDist + PlayerData.currentDistance;
+			PlayerData.TotalStatistics.distanceTraveled = distanceTraveledAtStart + PlayerData.currentDistance;
 			PersistentSingleton<Achievements>.Instance.Checkachievement(Achievements.AchievementType.Distance);
 			PlayerData.timeInAir = Mathf.FloorToInt(Time.time - inAirTime);
 			PersistentSingleton<Achievements>.Instance.Checkachievement(Achievements.AchievementType.Fly);
