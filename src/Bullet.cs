@@ -117,7 +117,7 @@ public class Bullet : DestroyableObject {
             // Ceiling and enemy hits get the plain explosion; only ground hits add the area blast.
             Explode(collision.collider.gameObject.layer == LayerMask.NameToLayer("GROUND"));
 
-            if(collision.collider.gameObject.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
+            if(collision.collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
                 Effect(collision.collider, true);
             } else {
                 Die();
@@ -134,10 +134,10 @@ public class Bullet : DestroyableObject {
     protected virtual void OnTriggerEnter2D(Collider2D collider) {
         if(collider.gameObject.layer == LayerMask.NameToLayer("ENEMY_BULLET") && gameObject.layer == LayerMask.NameToLayer("PLAYER_BULLET")) {
             Effect(collider, true);
-        } else if(collider.gameObject.layer == LayerMask.NameToLayer("GROUND") || collider.gameObject.layer == LayerMask.NameToLayer("CEILING") || collider.gameObject.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
+        } else if(collider.gameObject.layer == LayerMask.NameToLayer("GROUND") || collider.gameObject.layer == LayerMask.NameToLayer("CEILING") || collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
             Explode(collider.gameObject.layer == LayerMask.NameToLayer("GROUND"));
 
-            if(collider.gameObject.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
+            if(collider.gameObject.layer == LayerMask.NameToLayer("ENEMY")) {
                 Effect(collider, true);
             } else {
                 Die();

@@ -326,7 +326,7 @@ public class GroundGenerator : Singleton<GroundGenerator> {
 				// With a current distance of 100, this frames scores from 115 up to, but not
 				// including, 130.
 				if (x>=PlayerData.currentDistance+15 && x<PlayerData.currentDistance+30){
-					CreatePhotoFrame((int)x, score.userID);
+					CreatePhotoFrame(x, score.userID);
 					spawnedScorePoles.Add(x);
 				}
 			}

@@ -11,8 +11,8 @@ public class GroundTile : MonoBehaviour {
 	private PolygonCollider2D tileCollider;
 	public PolygonCollider2D TileCollider {
 		get {
-			// The bool cast uses Unity's object check, so a destroyed collider is looked up again.
-			if (!(bool)tileCollider) {
+			// The bool conversion uses Unity's object check, so a destroyed collider is looked up again.
+			if (!tileCollider) {
 				tileCollider = GetComponentInChildren<PolygonCollider2D>();
 			}
 

@@ -119,7 +119,7 @@ public class LevelManager : PersistentSingleton<LevelManager>
 
 	private void OnLevelChanged()
 	{
-		Resources.UnloadAsset(levelResources as UnityEngine.Object);
+		Resources.UnloadAsset(levelResources);
 		Resources.UnloadUnusedAssets();
 		currentLevel = requestedLevel;
 		PersistentSingleton<PlayerData>.Instance.LastPlayedLevel = currentLevel;

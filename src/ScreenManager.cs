@@ -70,7 +70,7 @@ public class ScreenManager : Singleton<ScreenManager>
     }
     public static void HideScreen<T>() where T : UIScreen
     {
-        var us = GetScreen<T>() as UIScreen;
+        var us = GetScreen<T>();
         us.Hide();
     }
 
@@ -92,7 +92,7 @@ public class ScreenManager : Singleton<ScreenManager>
     public static void ShowScreen<T>() where T : UIScreen
     {
         Debug.Log("!$! ScreenManager ShowScreen ======================================");
-        var us = GetScreen<T>() as UIScreen;
+        var us = GetScreen<T>();
         us.Show();
     }
 

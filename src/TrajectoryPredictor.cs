@@ -28,7 +28,7 @@ public class TrajectoryPredictor
 	public static Vector3[] Plot(float gravityScale, Vector2 pos, Vector2 velocity, int steps, bool useRay = true)
 	{
 		results.Clear();
-		timestep = Time.fixedDeltaTime / (float)Physics2D.velocityIterations * 250f / (float)steps;
+		timestep = Time.fixedDeltaTime / Physics2D.velocityIterations * 250f / steps;
 		gravityAccel = Physics2D.gravity * gravityScale * timestep * timestep;
 		moveStep = velocity * timestep;
 		if (!layerMask.HasValue)
@@ -54,7 +54,7 @@ public class TrajectoryPredictor
 				dir = (pos - (Vector2)results[lastRayStep]).normalized;
 				distance = Vector2.Distance(results[lastRayStep], pos);
 				hit = Physics2D.Raycast(results[lastRayStep], dir, distance, layerMask.Value);
-				if ((bool)hit)
+				if (hit)
 				{
 					results.RemoveRange(lastRayStep + 1, results.Count - (lastRayStep + 1));
 					results.Add(hit.point);

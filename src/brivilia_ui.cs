@@ -42,7 +42,7 @@ public class brivilia_ui : MonoBehaviour
 
         foreach (GameObject sw in SubWindows)
         {
-            sw.gameObject.SetActive(false);
+            sw.SetActive(false);
             sw.transform.localPosition = Vector3.zero;
         }
     }

@@ -19,7 +19,7 @@ public class temp_ms_bullet_fx : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.V))
         {
-            GameObject bullet = Instantiate(bulletPrefab, transform.position, transform.rotation) as GameObject;
+            GameObject bullet = Instantiate(bulletPrefab, transform.position, transform.rotation);
             bullet.GetComponent<Rigidbody2D>().AddForce(bullet.transform.right * shootPower, ForceMode2D.Impulse);
         }
         //temp turret rotating code

@@ -88,7 +88,7 @@ public class temp_ms_test_jump : MonoBehaviour
 
 
             GameObject launchPoint = WeaponController.transform.GetChild(currentWeapon).Find("bullet_spawner").gameObject;
-            GameObject ballProjectile = Instantiate(fxController.massFXPrefabProjectile, launchPoint.transform.position, launchPoint.transform.rotation) as GameObject;
+            GameObject ballProjectile = Instantiate(fxController.massFXPrefabProjectile, launchPoint.transform.position, launchPoint.transform.rotation);
             Rigidbody2D bulletRb = ballProjectile.AddComponent<Rigidbody2D>();
             bulletRb.AddRelativeForce(Vector2.right * cannonForce, ForceMode2D.Impulse);
         }

@@ -16,7 +16,7 @@ public class temp_ms_test_spawn_rider : MonoBehaviour
     void placePrefab()
     {
         dummy_rider = GameObject.Find("dummy_rider").transform;
-        RiderGameObject = Instantiate(RiderPrefab.gameObject, dummy_rider.position, dummy_rider.rotation, dummy_rider) as GameObject;
+        RiderGameObject = Instantiate(RiderPrefab, dummy_rider.position, dummy_rider.rotation, dummy_rider);
         FixedJoint2D riderJoint = RiderGameObject.AddComponent<FixedJoint2D>();
         riderJoint.connectedBody = dummy_rider.GetComponentInParent<Rigidbody2D>();
     }
