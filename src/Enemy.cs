@@ -248,7 +248,7 @@ public class Enemy : DestroyableObject
         {
             PlayerData.SeenEnemyTypes[enemyType]++;
 
-            if (PlayerData.SeenEnemyTypes[enemyType] == 1 && (int) enemyType != 0 && enemyType != EnemyManager.EnemyType.TELEPORT_TANK)
+            if (PlayerData.SeenEnemyTypes[enemyType] == 1 && enemyType != EnemyManager.EnemyType.TANK && enemyType != EnemyManager.EnemyType.TELEPORT_TANK)
             {
                 enemyManager.ShowEnemyIntroduction(this);
             }

@@ -68,7 +68,7 @@ public class HUDScreen : UIScreen
     /// <summary>
     /// Per-slot flag so the expiry fade and sound fire once per countdown rather than every frame.
     /// </summary>
-    bool[] powerupWarning = new bool[3];
+    bool[] powerupWarning = new bool[PlayerData.maxPowerUpsCount];
     /// <summary>
     /// Integer distance last used for the slider; starting at -100 it differs from a distance of
     /// zero, so the first pass sets the slider.

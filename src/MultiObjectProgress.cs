@@ -47,7 +47,7 @@ public class MultiObjectProgress : MonoBehaviour
 			float current = Mathf.Lerp(-0.001f, (float)(images.Length-1), progress);
 			if(current != currentLast)
 			{							
-				Color col = new Color(1, 1, 1, 1);
+				Color col = Color.white;
 				Color colinactive = new Color(1, 1, 1, 0.2f);
 				
 				for(int i = 0; i < images.Length; i++)

@@ -20,7 +20,7 @@ public class SkinSelector : MonoBehaviour
         {
             TankRiderImage.sprite = sprite;
         }
-        TankRiderImage.color = new Color(1f, 1f, 1f, 1f);
+        TankRiderImage.color = Color.white;
         Refresh();
     }
 

@@ -24,7 +24,7 @@ public class PowerupSelector : MonoBehaviour
 		}
 		else
 		{
-			PowerupImage.color = new Color(1, 1, 1, 1);
+			PowerupImage.color = Color.white;
 			LockedImage.gameObject.SetActive(false);
 			LevelText.text = "Level " + (data.UnlockedLevel + 1);
 			PowerupImage.sprite = PersistentSingleton<ResourcesManager>.Instance.powerUpsSprites[data.levelData[data.UnlockedLevel].IconName];

@@ -61,13 +61,13 @@ public class SaveData
     {
         CompletedAchievements = new FlagMask<Achievements.AchievementType>();
         SeenEnemyTypes = new Dictionary<EnemyManager.EnemyType, int>();
-        for (int i = 0; i < 20; ++i)
+        for (int i = 0; i < (int)EnemyManager.EnemyType.COUNT; ++i)
         {
             SeenEnemyTypes.Add((EnemyManager.EnemyType)i, 0);
         }
         CheckpointIndex = new Dictionary<Level,int>();
         TopDistance = new Dictionary<Level, int>();
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < (int)Level.COUNT; ++i)
         {
             CheckpointIndex.Add((Level) i, 0);
             TopDistance.Add((Level) i, 0);

@@ -73,7 +73,7 @@ public class Statistics : Singleton<Statistics>
 	{
 		distanceTraveledAtStart = PlayerData.TotalStatistics.distanceTraveled;
 		enemiesKilledList = new Dictionary<EnemyManager.EnemyType, int>();
-		for (int i = 0; i <= 19; i++)
+		for (int i = 0; i < (int)EnemyManager.EnemyType.COUNT; i++)
 		{
 			enemiesKilledList[(EnemyManager.EnemyType)i] = 0;
 		}

@@ -46,19 +46,19 @@ public class TotalStatisticsData
     private void Initialize()
     {
         nemesis = new Dictionary<EnemyManager.EnemyType, int>();
-        for (int i = 0; i <= 20; ++i)
+        for (int i = 0; i <= (int)EnemyManager.EnemyType.COUNT; ++i)
         {
             nemesis.Add((EnemyManager.EnemyType)i, 0);
         }
 
         killedEnemiesTypes = new Dictionary<EnemyManager.EnemyType, int>();
-        for (int i = 0; i < 20; ++i)
+        for (int i = 0; i < (int)EnemyManager.EnemyType.COUNT; ++i)
         {
             killedEnemiesTypes.Add((EnemyManager.EnemyType)i, 0);
         }
 
         streaks = new Dictionary<StreakManager.StreakType, int>();
-        for (int i = 0; i < 29; ++i)
+        for (int i = 0; i < (int)StreakManager.StreakType.COUNT; ++i)
         {
             streaks.Add((StreakManager.StreakType)i, 0);
         }
