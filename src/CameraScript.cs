@@ -305,7 +305,6 @@ public class CameraScript : MonoBehaviour {
             postProcessingBehaviour.profile.bloom.settings = bloom;
             yield return null;
         }
-        yield break;
     }
 
     public static void Shake(float shake_decay, float shakeIntensity)
@@ -358,7 +357,6 @@ public class CameraScript : MonoBehaviour {
             }
         }
         isTransitioning = false;
-        yield break;
     }
 
     public void TransitionEffectOut()

@@ -373,7 +373,7 @@ public static class CommonTypes {
 				return false;
 			}
 			--i;
-			return (_value & (1 << i)) == 0 ? false : true;
+			return (_value & (1 << i)) != 0;
 		}
 
 		public void Clear () {

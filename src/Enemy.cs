@@ -298,7 +298,7 @@ public class Enemy : DestroyableObject
         }
 		meForce *= massEffectAmount;
         startMeForce = meForce;
-        endMeForce = (1 * massEffectAmount);
+        endMeForce = massEffectAmount;
         foreach (Rigidbody2D rigidBody in rigidBodies)
         {
             if (rigidBody)

@@ -120,7 +120,6 @@ public class EnemyManager : Singleton<EnemyManager> {
     public void Update()
     {
         if (PersistentSingleton<GameManager>.Instance.state == GameManager.GameState.GAME) {
-            float spawnInterval = this.spawnInterval;
             if (firstEnemy) {
                 lastEnemySpawnDistance = PlayerData.currentDistance;
                 nextSpawnPosition = PersistentSingleton<GameManager>.Instance.Player.transform.position.x + spawnDistanceFromCamera + startingOffset;
@@ -228,10 +227,8 @@ public class EnemyManager : Singleton<EnemyManager> {
         spawnEnemyPosition.x = nextSpawnPosition;
         nextSpawnPosition += spawnInterval;
         spawnEnemyPosition.y = cameraTransform.position.y + 50;
-        RaycastHit2D hit = new RaycastHit2D();
-
         float rayRange = 1f;
-        hit = Physics2D.BoxCast(
+        RaycastHit2D hit = Physics2D.BoxCast(
             new Vector2(spawnEnemyPosition.x - rayRange, spawnEnemyPosition.y), 
             new Vector2(rayRange * 2, 1f), 
             0, 

@@ -42,7 +42,7 @@ public class EnemyMissile : Bullet
                 checkpoints.Add(transform.position + new Vector3(5f, -5f));
                 break;
             case 1:
-                checkpoints.Add(transform.position + new Vector3(-7f - 0f, -1f));
+                checkpoints.Add(transform.position + new Vector3(-7f, -1f));
                 checkpoints.Add(transform.position + new Vector3(-8f, 4f));
                 checkpoints.Add(transform.position + new Vector3(10f, 4f));
                 checkpoints.Add(transform.position + new Vector3(20f, -5f));

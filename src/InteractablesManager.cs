@@ -10,8 +10,6 @@ public class InteractablesManager : Singleton<InteractablesManager>
 	/// Checkpoints that still need to be spawned
 	private List<CheckpointData> checkpointQueue;
 
-	public InteractablesManager() { }
-
 	public override void Awake()
 	{
 		base.Awake();

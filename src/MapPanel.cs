@@ -63,8 +63,7 @@ public class MapPanel : MonoBehaviour
                 if(road.CheckpointIndex + 1 < LevelManager.Checkpoints.Count) {
                     var start = LevelManager.Checkpoints[road.CheckpointIndex].Distance;
                     var end = LevelManager.Checkpoints[road.CheckpointIndex + 1].Distance;
-                    var dist = distance;
-                    road.SetProgress((dist - start) / (float) (end - start));
+                    road.SetProgress((distance - start) / (float) (end - start));
                     CenterScrollRect(road.CheckpointIndex);
                 }
             }

@@ -55,8 +55,7 @@ public class SimplifiedMapPanel : MonoBehaviour
                 {
                     var beginningDistance = checkpoints[road.CheckpointIndex].Distance;
                     var endingDistance = checkpoints[road.CheckpointIndex + 1].Distance;
-                    var currentDistance = distance;
-                    road.SetProgress((float)(currentDistance - beginningDistance) / (float)(endingDistance - beginningDistance));
+                    road.SetProgress((float)(distance - beginningDistance) / (float)(endingDistance - beginningDistance));
                 }
             }
             else

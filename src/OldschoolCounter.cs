@@ -28,7 +28,7 @@ public class OldschoolCounter : MonoBehaviour
 
     private void UpdateRect()
     {
-        float countLower = 0; ;
+        float countLower = 0;
         float offset = 0f;
         for(int i = 0; i < rawImages.Length; i++)
         {

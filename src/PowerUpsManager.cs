@@ -281,7 +281,6 @@ public class PowerUpsManager : Singleton<PowerUpsManager>
 	IEnumerator EnableMushroom()
 	{
 		float shroomSpecialValue = PlayerData.powerUpsData[PowerUpData.PowerUpType.MUSHROOM].CurrentSpecialValue();
-		float enlargeDelta = player.MushroomScale;
 		AudioManager.PlaySound(player.transform.position, "powerup_mushroom_grow");
 		Instantiate(PersistentSingleton<EffectsManager>.Instance.MushroomFx, PersistentSingleton<GameManager>.Instance.Player.fxCenter, false);
 		player.MushroomScale = shroomSpecialValue;

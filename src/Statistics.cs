@@ -95,11 +95,11 @@ public class Statistics : Singleton<Statistics>
 
 	public StreakManager.StreakType MostStreak()
 	{
-		return PlayerData.TotalStatistics.streaks.Aggregate((KeyValuePair<StreakManager.StreakType, int> l, KeyValuePair<StreakManager.StreakType, int> r) => (l.Value > r.Value) ? l : r).Key;
+		return PlayerData.TotalStatistics.streaks.Aggregate((l, r) => (l.Value > r.Value) ? l : r).Key;
 	}
 
 	public EnemyManager.EnemyType Nemesis()
 	{
-		return PlayerData.TotalStatistics.nemesis.Aggregate((KeyValuePair<EnemyManager.EnemyType, int> l, KeyValuePair<EnemyManager.EnemyType, int> r) => (l.Value > r.Value) ? l : r).Key;
+		return PlayerData.TotalStatistics.nemesis.Aggregate((l, r) => (l.Value > r.Value) ? l : r).Key;
 	}
 }

@@ -87,7 +87,7 @@ public class temp_ms_test_jump : MonoBehaviour
             float cannonForce = 50;
 
 
-            GameObject launchPoint = WeaponController.transform.GetChild(currentWeapon).Find("bullet_spawner").gameObject;
+            GameObject launchPoint = WeaponController.transform.GetChild(currentWeapon).Find(weaponBulletSpawnerName).gameObject;
             GameObject ballProjectile = Instantiate(fxController.massFXPrefabProjectile, launchPoint.transform.position, launchPoint.transform.rotation);
             Rigidbody2D bulletRb = ballProjectile.AddComponent<Rigidbody2D>();
             bulletRb.AddRelativeForce(Vector2.right * cannonForce, ForceMode2D.Impulse);
