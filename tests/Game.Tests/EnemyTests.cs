@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using E = EnemyManager.EnemyType;
 
-// Job 9 inside the program: each enemy type placed ahead of the tank by EnemyManager.SpawnEnemy (its data the only spawnable one,
+// Enemies inside the program: each enemy type placed ahead of the tank by EnemyManager.SpawnEnemy (its data the only spawnable one,
 // the manager's own spawning off, introductions already seen), its attack's trace on the game's objects; pooled enemies reused afresh.
 [Collection("InProcess")]
 public class EnemyTests

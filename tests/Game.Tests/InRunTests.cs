@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 9, 11, 17 and 21's bonus HP: enemies, kill streaks, statistics and achievements in a story run.
+// Enemies, kill streaks, statistics and achievements in a story run, and the booster's bonus HP.
 public class InRunTests
 {
 	const string Story = "seed 1;frames 300;press MenuScreen.OnButton_Play;frames 60;press TutorialScreen.OnButton_Play;";

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Jobs 2, 18-22: level switch, tank research, catalogues, riders, boost, options.
+// Menu screens: level switch, tank research, catalogues, riders, boost, options.
 public class MenuTests
 {
 	const string Boot = "frames 300;";

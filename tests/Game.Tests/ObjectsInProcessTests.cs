@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 7/8, 20 and 22/27 where only the game objects show the result: the ground kept under the driving tank,
+// Where only the game objects show the result: the ground kept under the driving tank,
 // touches kept on the side they began on, the rider swapped on the tank, the effects and ambient sliders reaching their audio sources. Each test leaves the game at the menu.
 [Collection("InProcess")]
 public class ObjectsInProcessTests

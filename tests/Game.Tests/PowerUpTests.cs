@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using T = PowerUpData.PowerUpType;
 
-// Jobs 10 and 12's end: the booster's start power-up, pickups in the last stretch once unlocked, their HUD timers; the finish line.
+// Power-ups and the level's end: the booster's start power-up, pickups in the last stretch once unlocked, their HUD timers; the finish line.
 public class PowerUpTests
 {
 	const string Boot = "frames 300;";
@@ -70,7 +70,7 @@ public class PowerUpTests
 	}
 }
 
-// Job 10's thirteen types, each picked up in a story run from a pickup placed ahead of the tank as PowerUpsManager places them:
+// The thirteen power-up types, each picked up in a story run from a pickup placed ahead of the tank as PowerUpsManager places them:
 // its effect on the tank, its name and running timer on the HUD, its end animation in the last seconds, its end; shells taken
 // again from their pools under and after power-ups. Inside the program, where the tank's state shows; the EnemyManager is switched off so that no shot cuts a power-up short.
 [Collection("InProcess")]

@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 4-8 and 12-16: a run from the menu, driven by touches (left half jumps, right half aims and fires on release).
+// A run from the menu, driven by touches (left half jumps, right half aims and fires on release).
 public class RunTests
 {
 	const string Boot = "seed 1;frames 300;";

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 23, 26, 28 and the store side of 20, 21 through the program: sign-in, leaderboards, photo frames, the store, analytics, the console.
+// Services through the program: sign-in, leaderboards, photo frames, the store, analytics, the console.
 public class ServicesTests
 {
 	const string Boot = "seed 1;frames 300;";
@@ -99,7 +99,7 @@ public class InProcess : ICollectionFixture<InProcess>
 	}
 }
 
-// Job 27 and the paid-store rule: engine state that only shows inside the program.
+// Sound and music, and the paid-store rule: engine state that only shows inside the program.
 [Collection("InProcess")]
 public class ServicesInProcessTests
 {

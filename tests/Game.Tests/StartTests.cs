@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Jobs 1, 3, 24, 25: boot to the menu, quit, save and load across starts, sheets and text.
+// Boot to the menu, quit, save and load across starts, sheets and text.
 public class StartTests
 {
 	const string Boot = "frames 300;";
