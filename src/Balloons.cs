@@ -59,9 +59,9 @@ public class Balloons : MonoBehaviour
 			SpriteRenderer spriteRenderer = balloon.GetComponent<SpriteRenderer>();
 			spriteRenderer.sortingOrder -= i;
 			LineRenderer lineRenderer = balloon.GetComponent<LineRenderer>();
-			lineRenderer.sortingLayerName = balloon.GetComponent<SpriteRenderer>().sortingLayerName;
-			lineRenderer.sortingOrder = balloon.GetComponent<SpriteRenderer>().sortingOrder - 1;
-			balloon.GetComponent<SpriteRenderer>().color = Random.ColorHSV(0f, 1f, 0f, 0.3f, 0.5f, 1f);
+			lineRenderer.sortingLayerName = spriteRenderer.sortingLayerName;
+			lineRenderer.sortingOrder = spriteRenderer.sortingOrder - 1;
+			spriteRenderer.color = Random.ColorHSV(0f, 1f, 0f, 0.3f, 0.5f, 1f);
 			balloon.transform.localScale *= scale;
 		}
 	}
